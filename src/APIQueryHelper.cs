@@ -151,6 +151,11 @@ public class APIQueryHelper
 
     public static void CancelRequest()
     {
+        // A stopped request ends without a callback.
+        foreach (HttpRequest request in HttpRequest.Running.ToArray())
+        {
+            request.Stop();
+        }
     }
 
     private static void Post<T>(String url, Action<T> callback, Dictionary<String, String> dic)

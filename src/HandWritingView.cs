@@ -33,7 +33,7 @@ public class HandWritingView : MonoBehaviour
     /// 0.
     /// </summary>
     int lineIndex;
-    List<L> lineFrames;
+    List<Stroke> lineFrames;
 
     bool playbacking;
 
@@ -241,10 +241,10 @@ public class HandWritingView : MonoBehaviour
                 // A new line starts only on a press inside the board, and it copies the brush so
                 // later colour changes leave it unchanged.
                 ++lineIndex;
-                lineFrames.Add(new L()
+                lineFrames.Add(new Stroke()
                 {
-                    b = new BrushTool() { c = new C(brush.c), hardness = brush.hardness, width = brush.width },
-                    e = new List<E>()
+                    Brush = new BrushTool() { Color = new SerializableColor(brush.Color), hardness = brush.hardness, width = brush.width },
+                    Segments = new List<StrokeSegment>()
                 });
                 dragStart = mousePosition - new Vector2(rect.x, rect.y);
                 // Flips y again so stroke points have their origin at the bottom left of the
@@ -275,7 +275,7 @@ public class HandWritingView : MonoBehaviour
                 var v1 = new Vector2(dragEnd.x / rect.width, dragEnd.y / rect.height);
                 var v2 = new Vector2(preDrag.x / rect.width, preDrag.y / rect.height);
                 Brush(v1, v2, brush);
-                lineFrames[lineIndex].e.Add(new E() { f = (V2)v1, t = (V2)v2 });
+                lineFrames[lineIndex].Segments.Add(new StrokeSegment() { Start = (SerializableVector2)v1, End = (SerializableVector2)v2 });
                 preDrag = dragEnd;
             }
         }
@@ -326,9 +326,9 @@ public class HandWritingView : MonoBehaviour
                         switch (i)
                         {
                             // Colour swatches map by index; any swatch past the third is ignored.
-                            case 0: brush.c = new C(new Color(1, 1, 1)); break;
-                            case 1: brush.c = new C(new Color(0.9686f, 0.58f, 0.1137f)); break;
-                            case 2: brush.c = new C(new Color(0.647f, 0.796f, 0.0196f)); break;
+                            case 0: brush.Color = new SerializableColor(new Color(1, 1, 1)); break;
+                            case 1: brush.Color = new SerializableColor(new Color(0.9686f, 0.58f, 0.1137f)); break;
+                            case 2: brush.Color = new SerializableColor(new Color(0.647f, 0.796f, 0.0196f)); break;
                             default: break;
                         }
                         break;
@@ -502,7 +502,7 @@ public class HandWritingView : MonoBehaviour
         baseTexture.Apply();
 
         lineIndex = -1;
-        lineFrames = new List<L>();
+        lineFrames = new List<Stroke>();
     }
 
     void Save()
@@ -616,7 +616,7 @@ public class HandWritingView : MonoBehaviour
             try
             {
                 BinaryFormatter bf = new BinaryFormatter();
-                lineFrames = (List<L>)bf.Deserialize(fs);
+                lineFrames = (List<Stroke>)bf.Deserialize(fs);
                 // Points lineIndex at the last loaded line, so new strokes are added after it.
                 lineIndex = lineFrames.Count - 1;
                 StartCoroutine("Playback");
@@ -642,7 +642,7 @@ public class HandWritingView : MonoBehaviour
     {
         // A zero end point draws a dot at p1.
         if (p2 == Vector2.zero) p2 = p1;
-        Drawing.PaintLine(p1, p2, brush.width * screen.Scale, brush.c, brush.hardness * screen.Scale, baseTexture);
+        Drawing.PaintLine(p1, p2, brush.width * screen.Scale, brush.Color, brush.hardness * screen.Scale, baseTexture);
         baseTexture.Apply();
     }
 
@@ -655,13 +655,13 @@ public class HandWritingView : MonoBehaviour
         for (int i = 0; i < lineFrames.Count; i++)
         {
             var line = lineFrames[i];
-            for (int j = 0; j < line.e.Count; j++)
+            for (int j = 0; j < line.Segments.Count; j++)
             {
-                var brush = line.b;
-                Vector2 p1 = line.e[j].f;
-                Vector2 p2 = line.e[j].t;
+                var brush = line.Brush;
+                Vector2 p1 = line.Segments[j].Start;
+                Vector2 p2 = line.Segments[j].End;
                 if (p2 == Vector2.zero) p2 = p1;
-                Drawing.PaintLine(p1, p2, brush.width * screen.Scale, brush.c, brush.hardness * screen.Scale, baseTexture);
+                Drawing.PaintLine(p1, p2, brush.width * screen.Scale, brush.Color, brush.hardness * screen.Scale, baseTexture);
             }
         }
         baseTexture.Apply();
@@ -679,9 +679,9 @@ public class HandWritingView : MonoBehaviour
         {
             yield return new WaitForSeconds(0.25f);
             var line = lineFrames[i];
-            for (int j = 0; j < line.e.Count; j++)
+            for (int j = 0; j < line.Segments.Count; j++)
             {
-                Brush(line.e[j].f, line.e[j].t, line.b);
+                Brush(line.Segments[j].Start, line.Segments[j].End, line.Brush);
                 yield return null;
             }
         }

@@ -36,6 +36,11 @@ public class HttpRequest
         set;
     }
 
+    /// <summary>
+    /// The requests between being sent and finishing, for APIQueryHelper.CancelRequest.
+    /// </summary>
+    internal static readonly List<HttpRequest> Running = new List<HttpRequest>();
+
     private IEnumerator StartQuery(String url, Action<String> callback, WWWForm form)
     {
         if (Application.internetReachability == NetworkReachability.NotReachable)
@@ -46,11 +51,13 @@ public class HttpRequest
         }
         www = new WWW(url, form);
         queryCount++;
+        Running.Add(this);
         while (www != null && !www.isDone)
         {
             yield return null;
         }
         queryCount--;
+        Running.Remove(this);
         String result = string.Empty;
         if (www != null)
         {

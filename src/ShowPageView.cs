@@ -975,8 +975,46 @@ public class TVRemoteControl
         y = Y;
     }
 
+    /// <summary>
+    /// Draws the focus ring at the current hotspot. On a key's release the arrows move to the
+    /// nearest enabled hotspot with another ID in that direction and Return raises OnSelect; a
+    /// release is acted on once a frame, whichever control sees it first.
+    /// </summary>
     public void OnDraw(float scaleValue)
     {
+        Vector2 point = hotspotList[x, y].Point;
+        GUI.DrawTexture(new Rect(point.x - 80 * scaleValue, point.y - 80 * scaleValue, 160 * scaleValue, 160 * scaleValue), Resources.Load<Texture>("Interface/focus"));
+
+        if (Event.current.type != EventType.KeyUp || KeyUpTime == Time.realtimeSinceStartup)
+        {
+            return;
+        }
+        int dx = 0, dy = 0;
+        switch (Event.current.keyCode)
+        {
+            case KeyCode.UpArrow: dx = -1; break;
+            case KeyCode.DownArrow: dx = 1; break;
+            case KeyCode.LeftArrow: dy = -1; break;
+            case KeyCode.RightArrow: dy = 1; break;
+            case KeyCode.Return:
+                KeyUpTime = Time.realtimeSinceStartup;
+                if (OnSelect != null)
+                {
+                    OnSelect(CurrentId);
+                }
+                return;
+            default: return;
+        }
+        KeyUpTime = Time.realtimeSinceStartup;
+        for (int h = x + dx, v = y + dy; h >= 0 && h < hotspotList.GetLength(0) && v >= 0 && v < hotspotList.GetLength(1); h += dx, v += dy)
+        {
+            if (hotspotList[h, v].Enable && hotspotList[h, v].ID != CurrentId)
+            {
+                x = h;
+                y = v;
+                return;
+            }
+        }
     }
 
     /// <summary>
