@@ -19,6 +19,7 @@ public class SDKEvents : MonoBehaviour
 
     public static void InfoTipsHandle(string text)
     {
+        Debug.Log("tip: " + text);
         SDKEvents events = Singleton<SDKEvents>.Instance;
         events.StopAllCoroutines();
         events.StartCoroutine(events.ShowTips(text));

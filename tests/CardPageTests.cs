@@ -74,7 +74,7 @@ public class CardPageTests : System.IDisposable
     static Dictionary<string, float> Today()
     {
         var days = StorageHelper.Read<Dictionary<string, Dictionary<string, float>>>("historyReports");
-        return days.GetValueOrDefault(System.DateTime.Today.ToString("yyyy-MM-dd")) ?? new Dictionary<string, float>();
+        return days[System.DateTime.Today.ToString("yyyy-MM-dd")];
     }
 
     [Fact]
@@ -107,7 +107,7 @@ public class CardPageTests : System.IDisposable
     public void TheSpeakersPlayWhileTheMascotSpeaks()
     {
         Open(true);
-        Host.Frame(30);
+        Host.Frame(60);
         foreach (float y in new[] { 530f, 800f, 1070f })
         {
             output.Clear();
@@ -209,7 +209,9 @@ public class CardPageTests : System.IDisposable
     {
         ShowPageView page = Open(true);
         float duration = ChapterReportHelper.Find(201).Duration;
-        float today = Today().GetValueOrDefault("201");
+        // Adding nothing saves what earlier tests added today, in this test's storage.
+        HistoryReportHelper.Today.AddChapterHistory(201, 0);
+        float today = Today()["201"];
         Host.Frame(90);
         float spent = Spent(page) + 2 / 30f;
         Host.Click(100, 80);
@@ -278,6 +280,7 @@ public class CardPageTests : System.IDisposable
         Open(true);
         ChapterReport report = ChapterReportHelper.Find(201);
         int times = report.RecoTimes, correct = report.RecoCorrectTimes;
+        // Heard as "高山" and "上": judged once, and right; "水" alone is then wrong.
         Host.Click(1977, 389);
         SpeechRecognizerPlugin.Hear("高山上");
         Assert.Equal(times + 1, report.RecoTimes);
