@@ -297,7 +297,7 @@ public class CardPageTests : System.IDisposable
         float duration = ChapterReportHelper.Find(101).Duration;
         Host.Frame(30);
         float spent = Spent(page);
-        typeof(ShowPageView).GetMethod("OnApplicationPause", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { true });
+        Host.Pause(true);
         Host.Frame(30);
         spent += Spent(page) + 2 / 30f;
         Host.Click(100, 80);

@@ -33,7 +33,16 @@ namespace UnityEngine
                 float t = Now - start;
                 return loop && Length > 0 ? t % Length : Mathf.Min(t, Length);
             }
-            set { if (playing && !paused) start = Now - value; else pos = value; }
+            set
+            {
+                // A clip that has played to its end stays stopped.
+                if (playing && !paused && (loop || Now - start < Length)) start = Now - value;
+                else
+                {
+                    playing = false;
+                    pos = value;
+                }
+            }
         }
 
         public int timeSamples

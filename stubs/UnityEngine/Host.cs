@@ -79,6 +79,16 @@ namespace UnityEngine
             drawn = new List<Drawn>();
             Application.persistentDataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "unity-data-" + Guid.NewGuid().ToString("N"));
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Random.seed = 0;
+        }
+
+        /// <summary>The app goes to the background (true) or comes back: OnApplicationPause to every script.</summary>
+        public static void Pause(bool paused)
+        {
+            foreach (var b in Scripts())
+            {
+                if (Live(b)) Call(b, "OnApplicationPause", paused);
+            }
         }
 
         public static void SetScreen(int width, int height, float dpi = 264)
@@ -108,6 +118,7 @@ namespace UnityEngine
                         if (c.Ready()) c.Step();
                     }
                 }
+                Physics.Simulate();
                 Each("LateUpdate");
                 foreach (var e in Input.events)
                 {

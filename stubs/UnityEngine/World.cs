@@ -2,6 +2,7 @@
 // Shader, Animation), written from what the project's scripts call. Nothing is rendered.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -91,6 +92,50 @@ namespace UnityEngine
         }
 
         static float Axis(Vector3 v, int axis) { return axis == 0 ? v.x : axis == 1 ? v.y : v.z; }
+
+        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+        /// <summary>
+        /// Once a frame: a box that starts to overlap a trigger box sends OnTriggerEnter to the
+        /// scripts of both.
+        /// </summary>
+        internal static void Simulate()
+        {
+            var boxes = Object.FindAll(typeof(BoxCollider)).Cast<BoxCollider>().Where(b => b.enabled).ToList();
+            var now = new HashSet<(Collider, Collider)>();
+            foreach (var a in boxes.Where(b => b.isTrigger))
+            {
+                foreach (var b in boxes)
+                {
+                    if (a != b && !(b.isTrigger && b.GetInstanceID() < a.GetInstanceID()) && Overlap(a, b)) now.Add((a, b));
+                }
+            }
+            foreach (var pair in now.Where(p => !touching.Contains(p)).ToList())
+            {
+                Send(pair.Item1, pair.Item2);
+                Send(pair.Item2, pair.Item1);
+            }
+            touching = now;
+        }
+
+        static bool Overlap(BoxCollider a, BoxCollider b)
+        {
+            Vector3 ca = a.transform.position + Vector3.Scale(a.center, a.transform.lossyScale), cb = b.transform.position + Vector3.Scale(b.center, b.transform.lossyScale);
+            Vector3 ha = Vector3.Scale(a.size, a.transform.lossyScale) / 2, hb = Vector3.Scale(b.size, b.transform.lossyScale) / 2;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                if (Math.Abs(Axis(ca, axis) - Axis(cb, axis)) > Math.Abs(Axis(ha, axis)) + Math.Abs(Axis(hb, axis))) return false;
+            }
+            return true;
+        }
+
+        static void Send(Collider to, Collider other)
+        {
+            foreach (var m in to.gameObject.components.OfType<MonoBehaviour>().ToArray())
+            {
+                if (m.enabled && to.gameObject.activeInHierarchy) Host.Call(m, "OnTriggerEnter", other);
+            }
+        }
     }
 
     /// <summary>
@@ -99,6 +144,7 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
+        public bool isTrigger;
     }
 
     /// <summary>
