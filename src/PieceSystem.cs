@@ -472,9 +472,9 @@ public class PieceSystem : MonoBehaviour
     private IEnumerator ExplosionAni(Hashtable c_hashTable)
     {
         yield return new WaitForSeconds(0.4f);
-        // Starts at 1 and is raised before each score, so the scores for pieces 1, 2, 3, 4 are 1,
+        // Starts at 0 and is raised before each score, so the scores for pieces 1, 2, 3, 4 are 1,
         // 1, 1, 2.
-        int _tempInt = 1;
+        int _tempInt = 0;
         foreach (DictionaryEntry eachValue in c_hashTable)
         {
             _tempInt++;

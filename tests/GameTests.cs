@@ -185,7 +185,7 @@ public class GameTests
         Fire(Mathf.RoundToInt((bomb.position.x + 31.5f) / 9));
         Assert.Equal(7, Pieces());
         Assert.All(Part("Pieces").transform.Cast<Transform>(), t => Assert.Equal(28, t.position.z));
-        Assert.Equal(46, GameAttribute.CurrScore);
+        Assert.Equal(38, GameAttribute.CurrScore);
 
         GameAttribute.KillScoreMax = 30;
         Fire(0);
