@@ -1,5 +1,6 @@
 using System;
 using com.SoltaTra.Model;
+using UnityEngine;
 
 /// <summary>
 /// The app info from the last get_info reply, kept with StorageHelper, and the version check.
@@ -9,9 +10,13 @@ public class EarlyLearningHelper
     static Basics basics;
 
     /// <summary>
-    /// Cleared when the user declines an update, so the tips stop for this run.
+    /// Cleared when the user declines an update, and kept with PlayerPrefs, so the tips at start stop.
     /// </summary>
-    public static bool NeedUpdateTips = true;
+    public static bool NeedUpdateTips
+    {
+        get { return PlayerPrefs.GetString("NeedUpdateTips", "1") == "1"; }
+        set { PlayerPrefs.SetString("NeedUpdateTips", value ? "1" : "0"); PlayerPrefs.Save(); }
+    }
 
     static EarlyLearningHelper()
     {

@@ -104,8 +104,12 @@ public class HomeTests
         Key(KeyCode.Escape);
         Assert.False(Drawn("label", "再按一次离开!\nPress again to leave!"));
         Click(1224, 1028);
+        // The choice is kept with the device's data: a restart on it keeps it, another device tips.
+        string data = Application.persistentDataPath;
+        Host.Reset();
+        Assert.True(EarlyLearningHelper.NeedUpdateTips);
+        Host.Reset(data);
         Assert.False(EarlyLearningHelper.NeedUpdateTips);
-        EarlyLearningHelper.NeedUpdateTips = true;
     }
 
     [Fact]
