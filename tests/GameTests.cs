@@ -73,6 +73,7 @@ public class GameTests
             Make(template, path, default, typeof(MeshRenderer));
         foreach (string path in "CannonForOffset/spawn Environment/Monitoring/DeadMotor Environment/Monitoring/WarningMotor shalou/RotSet Top/snailOffset Top/progressOffset UI/line UI/Finish/again UI/Finish/share UI/Finish/lose UI/Finish/win Pieces".Split(' '))
             Make(template, path);
+        Make(template, "UI/Mark", default, typeof(BoxCollider));
         for (int i = 0; i < 8; i++)
         {
             Make(template, "ClickPosition/" + i, new Vector3(-31.5f + 9 * i, 30, -50), typeof(BoxCollider));
@@ -227,6 +228,30 @@ public class GameTests
         Host.Click(109, 84);
         Assert.True(Object.FindObjectOfType<GameView>().enabled);
         Assert.Null(GameObject.Find("Game"));
+    }
+
+    [Fact]
+    public void RowsComingInToTheSensorsWarnAndThenEndTheGame()
+    {
+        StartBlocks(int.MaxValue);
+        // The sensors lie on column 0 where its first block comes two and three rows later.
+        foreach (string motor in new[] { "WarningMotor", "DeadMotor" })
+        {
+            GameObject sensor = Part("Environment/Monitoring/" + motor);
+            sensor.transform.position = new Vector3(-31.5f, -8, motor == "DeadMotor" ? 1 : 10);
+            sensor.AddComponent<BoxCollider>().isTrigger = true;
+        }
+        Host.Frame(330);
+        Assert.True(GameAttribute.Warning);
+        Assert.NotNull(Part("UI/line"));
+        Assert.False(GameAttribute.Deaded);
+        Host.Frame(340);
+        Assert.True(GameAttribute.Deaded);
+        Assert.NotNull(Part("UI/Finish/lose"));
+        Assert.Equal(0, Time.timeScale);
+        Time.timeScale = 1;
+        Host.Frame(400);
+        Assert.Equal(32, Pieces());
     }
 
     [Fact]
