@@ -324,6 +324,7 @@ public class ShowPageView : MonoBehaviour
         currentClips.OnSwitching += ClipsSwitching;
         currentClips.OnOverFlow += ClipsOverFlow;
         CalcScreen();
+        remoteControl.HotspotList = SetHotspotList();
 
         // Fitting the text to the first card by hand makes the first frame use the right font
         // sizes. The coroutine then plays the first card's audio.
@@ -358,9 +359,8 @@ public class ShowPageView : MonoBehaviour
     {
         currentItemID = index;
         pinyinFontSize = 125;
+        pinyinStyle.fontSize = screen.FontSizeNonScale(pinyinFontSize);
         Vector2 areaRect = pinyinStyle.CalcSize(new GUIContent(items[currentItemID].Pinyin));
-        // The first measurement uses whatever font size the style holds from CalcScreen or the
-        // last card, not the 125 just assigned. Only the loop applies the new size.
         while (pinyinRect.x + areaRect.x > Screen.width)
         {
             pinyinFontSize -= 5;
@@ -368,6 +368,7 @@ public class ShowPageView : MonoBehaviour
             areaRect = pinyinStyle.CalcSize(new GUIContent(items[currentItemID].Pinyin));
         }
         englishFontSize = 112;
+        englishStyle.fontSize = screen.FontSizeNonScale(englishFontSize);
         Vector2 englishRegion = englishStyle.CalcSize(new GUIContent(items[currentItemID].English));
         while (englishRect.x + englishRegion.x > Screen.width)
         {

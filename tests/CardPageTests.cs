@@ -303,4 +303,27 @@ public class CardPageTests : System.IDisposable
         Host.Click(100, 80);
         Assert.InRange(ChapterReportHelper.Find(101).Duration - duration, spent - 0.01f, spent + 0.01f);
     }
+
+    [Fact]
+    public void EachCardStartsAgainAtTheFullSize()
+    {
+        // Card 1 leaves the pinyin at 90 and card 2 the English at 57; the next card must not
+        // be measured at those: card 2's pinyin fits at 120, card 3's English at 97.
+        ShowPageView page = Open(false);
+        Host.Click(1152, 768);
+        Assert.Equal(120, Field(page, "pinyinFontSize"));
+        Host.Click(1152, 768);
+        Assert.Equal(97, Field(page, "englishFontSize"));
+    }
+
+    [Fact]
+    public void TheRemoteRingsTheWordCardSpeakers()
+    {
+        Open(true);
+        Host.Key(KeyCode.RightArrow);
+        Host.Key(KeyCode.RightArrow);
+        Assert.Equal(new Vector2(1362, 530), Host.Screen.Last(d => d.Text == "focus").Rect.center);
+        Host.Key(KeyCode.DownArrow);
+        Assert.Equal(new Vector2(1362, 1070), Host.Screen.Last(d => d.Text == "focus").Rect.center);
+    }
 }
