@@ -432,7 +432,7 @@ public class ChapterMainView {
 
 		// Clicks records opened chapter ids as a "_"-separated string, and each id is added only
 		// once.
-		if (!ConfigHelper.Clicks.Contains("_" + chapters[targetIndex].Id)) {
+		if (!(ConfigHelper.Clicks + "_").Contains("_" + chapters[targetIndex].Id + "_")) {
 			ConfigHelper.Clicks = ConfigHelper.Clicks + "_" + chapters[targetIndex].Id;
 		}
 		

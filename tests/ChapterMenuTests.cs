@@ -196,4 +196,12 @@ public class ChapterMenuTests : IDisposable
         Assert.True(Drawn("label", "3") && Drawn("label", "7") && !Drawn("label", "2"));
         Assert.Equal(new Rect(1096, 1195, 64, 64), Host.Screen.Single(d => d.Text == "dotSelect").Rect);
     }
+
+    [Fact]
+    public void AnOpenedChapterIsRecordedThoughALongerIdStartsWithItsDigits()
+    {
+        ConfigHelper.Clicks = "_1011";
+        ClickSlot(0);
+        Assert.Equal("_1011_101", ConfigHelper.Clicks);
+    }
 }
