@@ -25,6 +25,7 @@ public static class GameAttribute
         LevelInt = 1;
         CurrScore = 0;
         Deaded = false;
+        Warning = false;
         Pause = false;
         RowIndex = 0;
     }

@@ -323,4 +323,20 @@ public class GameTests
             server.Stop();
         }
     }
+
+    /// <summary>
+    /// Leaving while the warning shows must not leave it set, or the next game never warns.
+    /// </summary>
+    [Fact]
+    public void LeavingDuringAWarningClearsItForTheNextGame()
+    {
+        StartBlocks(int.MaxValue);
+        GameObject sensor = Part("Environment/Monitoring/WarningMotor");
+        sensor.transform.position = new Vector3(-31.5f, -8, 10);
+        sensor.AddComponent<BoxCollider>().isTrigger = true;
+        Host.Frame(330);
+        Assert.True(GameAttribute.Warning);
+        Host.Click(109, 84);
+        Assert.False(GameAttribute.Warning);
+    }
 }
