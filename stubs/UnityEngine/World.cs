@@ -222,14 +222,6 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A clip of an Animation: its name and length.
-    /// </summary>
-    public class AnimationClip : Object
-    {
-        public float length;
-    }
-
-    /// <summary>
     /// A clip of an Animation as played.
     /// </summary>
     public class AnimationState
@@ -241,13 +233,12 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Named clips; PlayQueued gives a clip's state, or null for an unknown name.
+    /// Named clips, as a scene's animation holds them (none are loaded here); PlayQueued gives a
+    /// clip's state, or null for an unknown name.
     /// </summary>
     public class Animation : Behaviour
     {
         readonly List<AnimationState> states = new List<AnimationState>();
-
-        public void AddClip(AnimationClip clip, string newName) { states.Add(new AnimationState { name = newName, length = clip.length }); }
 
         public int GetClipCount() { return states.Count; }
 
