@@ -161,7 +161,7 @@ public class ChapterMainView {
 			behaviour.SwitchCardsView((int)chapterType);
 		}
 		
-		pageScroller.OnDraw(groupRect);
+		pageScroller.OnDraw(groupRect, position.x == 0);
 
 		// Once the group has scrolled left past the grid width, the title tab moves to the right
 		// edge and draws the right-facing texture.

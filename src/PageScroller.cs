@@ -3,13 +3,12 @@ using UnityEngine;
 
 public enum ORIENTATION
 {
-    HORIZONTAL,
-    VERTICAL
+    HORIZONTAL
 }
 
 /// <summary>
-/// Pages the size of the group rect laid side by side (or one above the other). A drag or
-/// AutoMotion slides them and settles on a page; a press released without a drag is a click.
+/// Pages the size of the group rect laid side by side. A drag or AutoMotion slides them and
+/// settles on a page; a press released without a drag is a click.
 /// </summary>
 public class PageScroller
 {
@@ -17,7 +16,6 @@ public class PageScroller
     public event Action<int> OnFinishSwitch;
     public event Action OnClick;
 
-    private ORIENTATION orientation;
     private int pageCount;
     private int currentPage;
 
@@ -32,25 +30,32 @@ public class PageScroller
 
     public PageScroller(ORIENTATION orientation, int pageCount)
     {
-        this.orientation = orientation;
         this.pageCount = pageCount;
     }
 
-    public void OnDraw(Rect groupRect)
+    /// <summary>
+    /// Only an active scroller takes presses.
+    /// </summary>
+    public void OnDraw(Rect groupRect, bool active)
     {
         Event e = Event.current;
-        bool horizontal = orientation == ORIENTATION.HORIZONTAL;
-        float position = horizontal ? e.mousePosition.x : e.mousePosition.y;
-        float size = horizontal ? groupRect.width : groupRect.height;
+        float position = e.mousePosition.x;
+        float size = groupRect.width;
         bool clicked = false;
+
+        // A release that another control used ends the press with no click.
+        if (e.rawType == EventType.MouseUp && e.type == EventType.Used)
+        {
+            pressed = false;
+        }
 
         switch (e.type)
         {
             case EventType.MouseDown:
                 // Presses under a modal window or during a slide are left alone.
-                if (groupRect.Contains(e.mousePosition) && !switching && !GUIUtility.hasModalWindow)
+                pressed = active && groupRect.Contains(e.mousePosition) && !switching && !GUIUtility.hasModalWindow;
+                if (pressed)
                 {
-                    pressed = true;
                     dragged = false;
                     pressPosition = position;
                     pressOffset = offset;
@@ -84,14 +89,7 @@ public class PageScroller
         }
 
         GUI.BeginGroup(groupRect);
-        if (horizontal)
-        {
-            GUI.BeginGroup(new Rect(-offset * size, 0, size * pageCount, groupRect.height));
-        }
-        else
-        {
-            GUI.BeginGroup(new Rect(0, -offset * size, groupRect.width, size * pageCount));
-        }
+        GUI.BeginGroup(new Rect(-offset * size, 0, size * pageCount, groupRect.height));
 
         if (OnViewPage != null)
         {

@@ -79,6 +79,18 @@ public class ChapterMenuTests : IDisposable
     }
 
     [Fact]
+    public void OnlyTheViewInFrontAtRestTakesATap()
+    {
+        Host.Click(1984, 777);
+        Host.Frame(5);
+        Host.Click(1024, 600);
+        Host.Click(1024, 600);
+        Host.Wait();
+        Assert.Null(camera.GetComponent<ShowPageView>());
+        Assert.DoesNotContain(output, line => line.StartsWith("error:"));
+    }
+
+    [Fact]
     public void ThumbnailsComeFromTheWebAndStayCached()
     {
         Assert.True(Drawn("texture", "101"));

@@ -85,6 +85,14 @@ public class HomeTests
         Assert.False(Drawn("texture", "settingBar"));
         Assert.True(Menu.enabled);
         Assert.Null(GameObject.Find("/Main Camera").GetComponent<GameView>());
+        // Its press on a card ends in no tap, even at a later release on a card.
+        Click(212, 76);
+        Click(1024, 980);
+        Click(212, 76);
+        Click(84, 200);
+        Click(1024, 1028);
+        Assert.True(Menu.enabled);
+        Assert.Null(GameObject.Find("/Main Camera").GetComponent<PurchaseChapterView>());
     }
 
     [Fact]

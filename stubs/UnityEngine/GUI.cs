@@ -40,7 +40,7 @@ namespace UnityEngine
         internal static void BeginPass(Event e)
         {
             Event.current = e;
-            passType = e.type;
+            passType = e.rawType = e.type;
             repaint = e.type == EventType.Repaint;
             if (repaint) drawn = new List<Drawn>();
             modalShown = modalNow;

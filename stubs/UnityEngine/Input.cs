@@ -81,6 +81,8 @@ namespace UnityEngine
     {
         public static Event current;
         public EventType type;
+        /// <summary>The type before a control used the event.</summary>
+        public EventType rawType { get; internal set; }
         public KeyCode keyCode;
         public int clickCount;
         internal char character;
