@@ -61,6 +61,9 @@ public class Drawing
     static Vector2 NearestPointStrict (Vector2 lineStart, Vector2 lineEnd, Vector2 point)
     {
         Vector2 lineDirection = lineEnd - lineStart;
+        // A zero-length line is a dot at its start.
+        if (lineDirection.sqrMagnitude == 0)
+            return lineStart;
         Vector2 unitLineDirection = Normalize(lineDirection);
         float scalar = Vector2.Dot (point - lineStart, unitLineDirection) / Vector2.Dot (unitLineDirection, unitLineDirection);
         // Clamping to the segment length gives round caps past the endpoints.

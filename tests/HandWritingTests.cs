@@ -80,6 +80,15 @@ public class HandWritingTests
     }
 
     [Fact]
+    public void TapPaintsDot()
+    {
+        var view = Open();
+        Host.Click(1500, 600);
+        Assert.Equal(1f, Board(view).GetPixel(360, 554).a);
+        Assert.Equal(0f, Board(view).GetPixel(400, 554).a);
+    }
+
+    [Fact]
     public void ColourSwatchSetsStrokeColour()
     {
         var view = Open();
