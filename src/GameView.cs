@@ -69,15 +69,23 @@ public class GameView : MonoBehaviour
     }
 
     /// <summary>
-    /// The list is disabled only once the game has started, so a game that fails to start leaves
-    /// the list in use.
+    /// The list is disabled only once the game has started. A game that fails to start is
+    /// destroyed and its error passed on, and the list stays in use.
     /// </summary>
     private void StartGame(Game game)
     {
         SoundPlayer.Player.Click();
         GameObject go = new GameObject(game.Name);
-        IGame iGame = (IGame)go.AddComponent(System.Type.GetType(game.ClassName));
-        iGame.InitChapterInfo(chapterId, chapterRes, new LocalResources(game.Path));
+        try
+        {
+            IGame iGame = (IGame)go.AddComponent(System.Type.GetType(game.ClassName));
+            iGame.InitChapterInfo(chapterId, chapterRes, new LocalResources(game.Path));
+        }
+        catch
+        {
+            Destroy(go);
+            throw;
+        }
         this.enabled = false;
     }
 

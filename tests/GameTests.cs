@@ -136,7 +136,7 @@ public class GameTests
             Assert.False(chapterView.enabled);
             Host.Click(1024, 768);
             Assert.Contains("error: [Games/WipeOutBlock/WipeOutBlock] Non Exist", output);
-            Object.Destroy(Object.FindObjectOfType<WipeOutBlock>().gameObject);
+            Assert.Null(Object.FindObjectOfType<WipeOutBlock>());
             Host.Click(109, 84);
             Assert.True(chapterView.enabled);
 
