@@ -1,6 +1,7 @@
 // The host's part: does what the player would. Starts "Main Camera" with a Camera and Starter, runs
 // frames and reads commands, one per line, from standard input:
-// frames N | click X Y | drag X1 Y1 X2 Y2 | key NAME | type TEXT | say TEXT | wait | screen | quit
+// frames N | click X Y | drag X1 Y1 X2 Y2 | key NAME | type TEXT | say TEXT | pause | resume | wait | screen
+// The end of input quits the player.
 using System;
 using UnityEngine;
 
@@ -34,11 +35,12 @@ public static class Program
                     case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); break;
                     case "type": Host.Type(rest); break;
                     case "say": SpeechRecognizerPlugin.Hear(rest); Host.Frame(); break;
+                    case "pause": Host.Pause(true); break;
+                    case "resume": Host.Pause(false); break;
                     case "wait": Host.Wait(); break;
                     case "screen": Console.WriteLine(Host.Dump()); break;
-                    case "quit": return;
                     case "": break;
-                    default: Console.WriteLine("commands: frames N, click X Y, drag X1 Y1 X2 Y2, key NAME, type TEXT, say TEXT, wait, screen, quit"); break;
+                    default: Console.WriteLine("commands: frames N, click X Y, drag X1 Y1 X2 Y2, key NAME, type TEXT, say TEXT, pause, resume, wait, screen"); break;
                 }
             }
             catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
@@ -46,5 +48,6 @@ public static class Program
                 Console.WriteLine("bad command: " + line);
             }
         }
+        Host.Quit();
     }
 }

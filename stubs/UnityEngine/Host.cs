@@ -67,10 +67,7 @@ namespace UnityEngine
         /// <summary>A fresh world: no objects, input, GUI state or time; data (and PlayerPrefs) from dataPath or a new folder.</summary>
         public static void Reset(string dataPath = null)
         {
-            foreach (var go in scene.ToArray())
-            {
-                if (go.transform.parent == null) Object.DestroyImmediate(go);
-            }
+            Quit();
             scene.Clear();
             destroyQueue.Clear();
             Time.Reset();
@@ -80,6 +77,15 @@ namespace UnityEngine
             Application.persistentDataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "unity-data-" + Guid.NewGuid().ToString("N"));
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Random.seed = 0;
+        }
+
+        /// <summary>The player quits: every object is destroyed, so each script's OnDestroy runs.</summary>
+        public static void Quit()
+        {
+            foreach (var go in scene.ToArray())
+            {
+                if (go.transform.parent == null) Object.DestroyImmediate(go);
+            }
         }
 
         /// <summary>The app goes to the background (true) or comes back: OnApplicationPause to every script.</summary>
