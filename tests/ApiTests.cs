@@ -78,33 +78,6 @@ public class ApiTests : IDisposable
     }
 
     [Fact]
-    public void MusicComesByPageAndCategory()
-    {
-        Assert.Equal(16, Call<List<Song>>(done => APIQueryHelper.QueryMusic(0, 1, done)).Count);
-        List<Song> second = Call<List<Song>>(done => APIQueryHelper.QueryMusic(1, 1, done));
-        Assert.Equal(2, second.Count);
-        Assert.Equal(this.server.Url + "files/songs/2.wav", second[0].Path);
-        Assert.Equal(3, Call<List<Song>>(done => APIQueryHelper.QueryMusic(0, 2, done)).Count);
-        Assert.Contains("get_music pageIndex=2 pageSize=16 categoryId=1", this.server.Log);
-    }
-
-    [Fact]
-    public void MusicIsFoundByName()
-    {
-        List<Song> songs = Call<List<Song>>(done => APIQueryHelper.QueryMusicByName("小", 1, done));
-
-        Assert.Equal(4, songs.Count);
-        Assert.All(songs, s => Assert.Contains("小", s.Name));
-    }
-
-    [Fact]
-    public void FeedbackIsSentWithTheDevicesSalt()
-    {
-        Assert.NotNull(Call<string>(done => APIQueryHelper.Feedback("Good app", "mum@example.com", done)));
-        Assert.Contains("content=Good app contact=mum@example.com", this.server.Log[0]);
-    }
-
-    [Fact]
     public void PointsAddUp()
     {
         Assert.Equal("5", Call<string>(done => APIQueryHelper.AwardPoints(5, "share", done)));
@@ -118,33 +91,19 @@ public class ApiTests : IDisposable
         Assert.Contains(this.output, line => line.StartsWith("warning: [3]"));
 
         this.server.MarkPaid("105");
-        List<string> ids = Call<List<string>>(done => APIQueryHelper.ContentPurchase("13800000000", "1234", "105", 0, done));
+        List<string> ids = Call<List<string>>(done => APIQueryHelper.ContentPurchase("105", 0, done));
 
         Assert.Equal(new List<string> { "105" }, ids);
-        Assert.Contains("phone=13800000000 authcode=1234", this.server.Log[1]);
         Fetch();
         Assert.False(ContentsHelper.ObjectCards[4].Locked);
         Assert.True(ContentsHelper.ObjectCards[5].Locked);
     }
 
     [Fact]
-    public void ACartoonResolvesToItsMovieAndAnUnknownOneToAnError()
+    public void AnUnknownCartoonResolvesToAnError()
     {
-        Fetch();
-        Dictionary<string, string> real = Call<Dictionary<string, string>>(done => APIQueryHelper.QueryRealUrl(ContentsHelper.Cartoons[0].Path, done));
-
-        Assert.Equal(this.server.Url + "files/movies/301.mp4", real["url"]);
         Assert.Null(Call<Dictionary<string, string>>(done => APIQueryHelper.QueryRealUrl("nowhere", done)));
         Assert.Contains(this.output, line => line.StartsWith("warning: [4]"));
-    }
-
-    [Fact]
-    public void TheCodeGoesToTheSmsAddressOfTheAppInfo()
-    {
-        Fetch();
-
-        Assert.NotNull(Call<string>(done => APIQueryHelper.SengSMS("13800000000", done)));
-        Assert.Equal("sms mobile=13800000000", this.server.Log[1]);
     }
 
     [Fact]

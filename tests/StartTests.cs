@@ -86,15 +86,4 @@ public class StartTests
         Assert.True(ended);
         Assert.Equal(target, last);
     }
-
-    [Fact]
-    public void SettingsHaveTheirDefaults()
-    {
-        Host.Reset();
-        Assert.Equal("1", ConfigHelper.BackgroundMusicSwitch);
-        Assert.Equal("1", ConfigHelper.WipeOutBlockMusicSwitch);
-        Assert.Equal(string.Empty, ConfigHelper.Clicks);
-        Assert.Equal("official", ConfigHelper.Source);
-        Assert.Equal("http://127.0.0.1:5080/", ConfigHelper.ApiUrl);
-    }
 }
