@@ -20,7 +20,11 @@ public class EarlyLearningHelper
 
     static EarlyLearningHelper()
     {
-        basics = StorageHelper.Read<EarlyLearningInfo>("earlyLearningInfo").Basics ?? new Basics();
+        basics = StorageHelper.Read<EarlyLearningInfo>("earlyLearningInfo").Basics;
+        if (basics == null)
+        {
+            basics = new Basics();
+        }
     }
 
     public static Basics Basics

@@ -7,7 +7,7 @@ public class Md5Hash
 {
     public static string GetMd5Hash(string input)
     {
-        byte[] data = System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(input));
+        byte[] data = System.Security.Cryptography.MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(input));
         StringBuilder builder = new StringBuilder();
         for (int i = 0; i < data.Length; i++)
         {

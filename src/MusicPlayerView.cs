@@ -84,7 +84,7 @@ public class MusicPlayerView : MonoBehaviour
     /// </summary>
     private void ShowSongs(List<Song> result)
     {
-        songs = result ?? new List<Song>();
+        songs = result != null ? result : new List<Song>();
         List<Song> cacheSongs = SongsHelper.CacheSongs;
         foreach (Song song in songs)
         {

@@ -41,11 +41,17 @@ public class PurchaseChapterView : MonoBehaviour
             contentType = i;
         }
 
-        windowStyle = new GUIStyle { normal = { background = resources.GetTexture2D("purchase") } };
-        textStyle = new GUIStyle { wordWrap = true, normal = { textColor = Color.white } };
-        closeStyle = new GUIStyle { normal = { background = resources.GetTexture2D("close") } };
-        getCodeStyle = new GUIStyle { normal = { background = resources.GetTexture2D("getCode") } };
-        buyStyle = new GUIStyle { normal = { background = resources.GetTexture2D("buy") } };
+        windowStyle = new GUIStyle();
+        windowStyle.normal.background = resources.GetTexture2D("purchase");
+        textStyle = new GUIStyle();
+        textStyle.wordWrap = true;
+        textStyle.normal.textColor = Color.white;
+        closeStyle = new GUIStyle();
+        closeStyle.normal.background = resources.GetTexture2D("close");
+        getCodeStyle = new GUIStyle();
+        getCodeStyle.normal.background = resources.GetTexture2D("getCode");
+        buyStyle = new GUIStyle();
+        buyStyle.normal.background = resources.GetTexture2D("buy");
     }
 
     private void OnGUI()
