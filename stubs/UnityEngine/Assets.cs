@@ -130,10 +130,10 @@ namespace UnityEngine
             Object o;
             switch (ext.ToLowerInvariant())
             {
-                case ".png": case ".jpg": case ".jpeg": o = Image(d); break;
+                case ".png": case ".jpg": o = Image(d); break;
                 case ".wav": o = Wav(d); break;
-                case ".json": case ".txt": case ".bytes": case ".xml": case ".csv": o = new TextAsset { bytes = d }; break;
-                case ".ttf": case ".otf": o = new Font(); break;
+                case ".json": case ".txt": o = new TextAsset { bytes = d }; break;
+                case ".ttf": o = new Font(); break;
                 case ".asset": o = Scriptable(Text(d)); break;
                 case ".prefab": o = new GameObject(name, true) { prefabJson = Text(d) }; break;
                 default: return null;
@@ -142,17 +142,11 @@ namespace UnityEngine
             return o;
         }
 
-        /// <summary>A blank texture sized from a PNG or JPEG header, or null.</summary>
+        /// <summary>A blank texture sized from a PNG header, or null.</summary>
         internal static Texture2D Image(byte[] d)
         {
             if (d.Length >= 24 && d[0] == 0x89 && d[1] == 'P')
                 return new Texture2D(d[16] << 24 | d[17] << 16 | d[18] << 8 | d[19], d[20] << 24 | d[21] << 16 | d[22] << 8 | d[23]);
-            for (int i = 2; d.Length > 1 && d[0] == 0xFF && d[1] == 0xD8 && i + 9 < d.Length && d[i] == 0xFF; i += 2 + (d[i + 2] << 8 | d[i + 3]))
-            {
-                int m = d[i + 1];
-                if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC)
-                    return new Texture2D(d[i + 7] << 8 | d[i + 8], d[i + 5] << 8 | d[i + 6]);
-            }
             return null;
         }
 

@@ -106,8 +106,6 @@ namespace UnityEngine
             Record(kind, r, string.IsNullOrEmpty(text) && style.normal.background != null ? style.normal.background.name : text);
         }
 
-        public static void Label(Rect position, string text) { Label(position, text, skin.label); }
-
         public static void Label(Rect position, string text, GUIStyle style) { Record("label", position, text, style); }
 
         public static bool Button(Rect position, string text) { return Button(position, text, skin.button); }
@@ -215,7 +213,6 @@ namespace UnityEngine
     public class GUIStyle
     {
         public GUIStyleState normal = new GUIStyleState();
-        public Font font;
         public int fontSize;
         public FontStyle fontStyle;
         public TextAnchor alignment;
@@ -258,12 +255,12 @@ namespace UnityEngine
     public class GUISkin : Object
     {
         public Font font;
-        public GUIStyle label = new GUIStyle(), button = new GUIStyle(), textField = new GUIStyle(), textArea = new GUIStyle(), window = new GUIStyle();
+        public GUIStyle button = new GUIStyle(), textField = new GUIStyle(), textArea = new GUIStyle(), window = new GUIStyle();
     }
 
-    public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+    public enum ScaleMode { StretchToFill, ScaleAndCrop }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperCenter, MiddleLeft, MiddleCenter, MiddleRight, LowerCenter }
 
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum FontStyle { Bold, BoldAndItalic }
 }

@@ -42,7 +42,7 @@ namespace UnityEngine
         /// <summary>Lines as they are printed: "log: ", "warning: ", "error: ", "url: ", "sound: ", "movie: ", "quit".</summary>
         public static event Action<string> Output;
 
-        /// <summary>The folder playing Assets/Resources; by default the nearest "Resources" walking up.</summary>
+        /// <summary>The folder playing Assets/Resources: the nearest "Resources" walking up.</summary>
         public static string ResourcesPath
         {
             get
@@ -56,7 +56,6 @@ namespace UnityEngine
                 }
                 return resourcesPath;
             }
-            set { resourcesPath = value; }
         }
 
         /// <summary>What the last frame's Repaint drew, in order.</summary>
@@ -97,11 +96,10 @@ namespace UnityEngine
             }
         }
 
-        public static void SetScreen(int width, int height, float dpi = 264)
+        public static void SetScreen(int width, int height)
         {
             UnityEngine.Screen.width = width;
             UnityEngine.Screen.height = height;
-            UnityEngine.Screen.dpi = dpi;
         }
 
         /// <summary>

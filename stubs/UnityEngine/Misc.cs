@@ -41,7 +41,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The screen in pixels, set by Host.SetScreen.
+    /// The screen in pixels, set by Host.SetScreen; dpi stays 264.
     /// </summary>
     public static class Screen
     {
@@ -54,7 +54,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform { Android = 11 }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     /// <summary>
     /// The app's folders and its ways out; tests may set internetReachability.
@@ -146,7 +146,7 @@ namespace UnityEngine
         public static void LogError(object message) { Host.Print("error: " + message); }
     }
 
-    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+    public enum FullScreenMovieControlMode { Full }
 
     /// <summary>
     /// The device's movie player; a movie is printed as "movie: url".

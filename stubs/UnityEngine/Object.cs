@@ -272,10 +272,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
 
-        public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-
         internal virtual void Teardown() { destroyed = true; }
     }
 

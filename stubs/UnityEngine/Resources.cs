@@ -112,8 +112,6 @@ namespace UnityEngine
             return r.Count > 0 ? r : shortNames;
         }
 
-        public bool Contains(string name) { return Find(name).Count > 0; }
-
         public Object LoadAsset(string name, Type type)
         {
             foreach (string e in Find(name))
@@ -138,8 +136,6 @@ namespace UnityEngine
             }
             return r.ToArray();
         }
-
-        public Object[] LoadAllAssets() { return LoadAllAssets(typeof(Object)); }
 
         /// <summary>Forgets the entries; with true also destroys what was loaded from them.</summary>
         public void Unload(bool unloadAllLoadedObjects)

@@ -100,7 +100,7 @@ namespace UnityEngine
 
         string Name { get { return Path.GetFileNameWithoutExtension(url.Split('?')[0]); } }
 
-        /// <summary>A blank texture sized from the PNG/JPEG header (8x8 when the bytes are no image).</summary>
+        /// <summary>A blank texture sized from the PNG header (8x8 when the bytes are no PNG).</summary>
         public Texture2D textureNonReadable
         {
             get

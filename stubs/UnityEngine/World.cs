@@ -180,7 +180,7 @@ namespace UnityEngine
             }
         }
 
-        public Material material { get { return materials[0]; } set { materials = new[] { value }; } }
+        public Material material { get { return materials[0]; } }
     }
 
     public class MeshRenderer : Renderer
