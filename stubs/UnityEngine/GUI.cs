@@ -22,7 +22,6 @@ namespace UnityEngine
         internal static bool modalShown;
         internal static int keyboardControl;
         static bool repaint, modalNow, inModal;
-        static EventType passType;
         static readonly List<KeyValuePair<Vector2, Rect>> groups = new List<KeyValuePair<Vector2, Rect>>();
         static readonly List<Action> windows = new List<Action>();
         static int controlId;
@@ -40,7 +39,7 @@ namespace UnityEngine
         internal static void BeginPass(Event e)
         {
             Event.current = e;
-            passType = e.rawType = e.type;
+            e.rawType = e.type;
             repaint = e.type == EventType.Repaint;
             if (repaint) drawn = new List<Drawn>();
             modalShown = modalNow;
@@ -64,7 +63,7 @@ namespace UnityEngine
         {
             foreach (var window in windows.ToArray()) window();
             inModal = false;
-            if (passType == EventType.MouseUp) pressAt = null;
+            if (Event.current.rawType == EventType.MouseUp) pressAt = null;
         }
 
         internal static Vector2 ToLocal(Vector2 screenPoint)
