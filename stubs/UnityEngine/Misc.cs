@@ -41,7 +41,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The screen in pixels, set by Host.SetScreen; dpi stays 264.
+    /// The screen in pixels, set by Host.SetScreen, at a fixed dpi.
     /// </summary>
     public static class Screen
     {
@@ -49,7 +49,7 @@ namespace UnityEngine
 
         public static int height { get; internal set; } = 1536;
 
-        public static float dpi { get; internal set; } = 264;
+        public static float dpi { get { return 264; } }
     }
 
     public enum RuntimePlatform { Android = 11 }
