@@ -236,7 +236,9 @@ public class HandWritingView : MonoBehaviour
 
         if (Input.GetMouseButtonDown(0))
         {
-            if (rect.Contains(mousePosition))
+            // The colour swatches lie on the board in group space; a press on one picks a colour only.
+            Vector2 groupPosition = mousePosition - new Vector2(group.x, group.y);
+            if (rect.Contains(mousePosition) && !Array.Exists(colorRects, r => r.Contains(groupPosition)))
             {
                 // A new line starts only on a press inside the board, and it copies the brush so
                 // later colour changes leave it unchanged.

@@ -98,6 +98,7 @@ public class HandWritingTests
         Assert.Equal(0.9686f, c.r, 3);
         Assert.Equal(0.58f, c.g, 3);
         Assert.Equal(0.1137f, c.b, 3);
+        Assert.Equal(0f, Board(view).GetPixel(747, 43).a);
     }
 
     [Fact]
