@@ -236,7 +236,7 @@ public class HandWritingView : MonoBehaviour
 
         if (Input.GetMouseButtonDown(0))
         {
-            // The colour swatches lie on the board in group space; a press on one picks a colour only.
+            // A press on a colour swatch (in group space, on the board) picks a colour only.
             Vector2 groupPosition = mousePosition - new Vector2(group.x, group.y);
             if (rect.Contains(mousePosition) && !Array.Exists(colorRects, r => r.Contains(groupPosition)))
             {
