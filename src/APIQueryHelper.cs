@@ -214,7 +214,18 @@ public class APIQueryHelper
                     else
                     {
                         string jsonData = XXTEA.NetDecrypt(obj.encryptmsg, StorageHelper.Key);
-                        callback(JsonMapper.ToObject<T>(jsonData));
+                        T data;
+                        try
+                        {
+                            data = JsonMapper.ToObject<T>(jsonData);
+                        }
+                        catch
+                        {
+                            callback(default(T));
+                            SDKEvents.ErrorHandle(-1, "数据解析失败！");
+                            return;
+                        }
+                        callback(data);
                     }
                 }
                 else

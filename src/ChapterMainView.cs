@@ -365,9 +365,9 @@ public class ChapterMainView {
         int index = chapters.IndexOf(chapter);
         if (targetIndex >= 0) {
 
-            chapters[targetIndex].Loading = false;
-            // A tap on the chapter that is already downloading asks for confirmation. A second tap
-            // within 2 seconds disposes the download.
+            // A tap on the chapter that is already downloading asks for confirmation, and it goes on
+            // loading. A second tap within 2 seconds disposes the download.
+            chapters[targetIndex].Loading = targetIndex == index && !applyCancel;
             if (targetIndex == index) {
 				if (!applyCancel) {
 					SDKEvents.InfoTipsHandle("再点击一次取消下载！\nClick again to cancel the download!");

@@ -256,6 +256,8 @@ public class GameController : UnityEngine.MonoBehaviour
         // Stops leftover routines from the previous round, including NoWarning, before piece
         // loading is started again.
         StopAllCoroutines();  //因为重新开始之前游戏   有些协程还再走  所以用这个方法  停止所有协程
+        // A cancelled NoWarning would leave the overlay's collider off.
+        Mark.GetComponent<UnityEngine.Collider>().enabled = true;
         // Started after StopAllCoroutines; starting it earlier would cancel it at once.
         StartCoroutine(PieceSystem.Instance.loadAsset());   //不再手写方块  自动生成方块方法在这里 
     }

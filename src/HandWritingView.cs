@@ -524,6 +524,10 @@ public class HandWritingView : MonoBehaviour
         try
         {
             bf.Serialize(fs, lineFrames);
+            // Only a writing that was saved is listed, and only then is the board cleared.
+            favoritePaths.Add(fileName);
+            HandWritingHelper.Update();
+            SaveAnima();
         }
         catch (SerializationException e)
         {
@@ -532,11 +536,6 @@ public class HandWritingView : MonoBehaviour
         }
         finally
         {
-            // Runs even when serializing fails, so the path is listed and the save animation plays
-            // either way.
-            favoritePaths.Add(fileName);
-            HandWritingHelper.Update();
-            SaveAnima();
             fs.Close();
         }
     }

@@ -11,7 +11,7 @@ public class HttpRequest
     /// Canned reply used when the network is unreachable or the request fails, so APIQueryHelper
     /// reports it as status 10000 through the normal error path.
     /// </summary>
-    private readonly string CON_ERROR_TEXT_WWW = "{\"status\":10000,\"error\":\"连接网络失败，请确保您的设备已连接网络！\\nConnect to the network fails, make sure your device is connected to the network!\",\"encrypt\":false,\"msg\":null}}";
+    private readonly string CON_ERROR_TEXT_WWW = "{\"status\":10000,\"error\":\"连接网络失败，请确保您的设备已连接网络！\\nConnect to the network fails, make sure your device is connected to the network!\",\"encrypt\":false,\"msg\":null}";
 
     public HttpRequest(string url, Action<String> callback, WWWForm form)
     {

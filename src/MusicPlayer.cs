@@ -50,9 +50,8 @@ public class MusicPlayer : MonoBehaviour
             if (GetComponent<AudioSource>().clip)
             {
                 currentTime = value;
-                // The cast applies before the multiply, so seeking drops fractions of a second:
-                // 12.7 s at 44100 Hz gives 12 * 44100 = 529200 samples.
-                GetComponent<AudioSource>().timeSamples = (int)currentTime * GetComponent<AudioSource>().clip.frequency;
+                // 12.7 s at 44100 Hz gives 560070 samples.
+                GetComponent<AudioSource>().timeSamples = (int)(currentTime * GetComponent<AudioSource>().clip.frequency);
             }
         }
     }
@@ -96,6 +95,8 @@ public class MusicPlayer : MonoBehaviour
             this.www.Dispose();
             this.www = null;
         }
+        // The load's coroutine ends too, or it would take up the next song's request.
+        StopCoroutine("IPlay");
     }
 
     public void Pause()
@@ -252,6 +253,11 @@ public class MusicPlayer : MonoBehaviour
         if (song != null && song.Cache < 1)
         {
             song.Cache = 0;
+        }
+        if (this.www != null)
+        {
+            this.www.Dispose();
+            this.www = null;
         }
     }
 }

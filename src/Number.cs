@@ -77,10 +77,12 @@ public class Number
             iTween.ScaleFrom(levelObj, new UnityEngine.Vector3(2, 1, 0.64f), 0.5f);
             DoProgressAni();
         }
-        // When the score reaches 99999 the game ends, and CurrScore keeps its previous value.
+        // When the score reaches 99999 the game ends with that score.
         if (numBer >= 99999)
         {
             numBer = 99999;
+            GameAttribute.CurrScore = numBer;
+            GameAttribute.Deaded = true;
             GameController.Instance.GameFinish();
             return;
         }

@@ -101,7 +101,6 @@ public class PieceSystem : MonoBehaviour
                 iTween.MoveTo(_pieceAtt.PieceObj, _pieceAtt.Position, 0.5f);
             }
         }
-        sliding = false;
         // There is a bomb in this row only when the roll is 0, which is a 1 in BombShowInt chance.
         int _haveBomb = Random.Range(0, GameAttribute.BombShowInt);
         //show the position of bomb 
@@ -128,6 +127,7 @@ public class PieceSystem : MonoBehaviour
         }
         SoundPlayer.Player.PlayOneShot(WipeOutBlock.Instance.GameRes.GetObject<AudioClip>("audio/newRow"), false);
         yield return new WaitForSeconds(0.5f);
+        sliding = false;
         // The first call spawns a second row at once, so a game starts with two rows. It then sets
         // the starting energy and starts the hourglass, which brings every later row.
         if (isInit)

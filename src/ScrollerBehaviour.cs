@@ -78,6 +78,7 @@ public class ScrollerBehaviour : MonoBehaviour
         this.responseArea = responseArea;
         this.visibleFactor = visibleFactor;
         scrollMax = viewableArea / (contentExtents - viewableArea) * overscrollAllowance;
+        if (float.IsInfinity(scrollMax)) scrollMax = overscrollAllowance;
         this.orientation = orientation;
         if (orientation == ORIENTATION.HORIZONTAL)
         {
@@ -87,6 +88,7 @@ public class ScrollerBehaviour : MonoBehaviour
         {
             factor = viewableArea / (Screen.height * visibleFactor * (contentExtents - viewableArea));
         }
+        if (float.IsInfinity(factor)) factor = 0.02f;
     }
     void Update()
     {

@@ -83,6 +83,7 @@ public class TextureLoader
 			}
         }
 		myTexture.Clear();
+		loaderQueue.Clear();
 	}
 
 	void ArrangeLoaderQueue(string url, Priority priority)
@@ -94,7 +95,7 @@ public class TextureLoader
 				{
 					www.Dispose();
 					www = null;
-					loaderQueue.RemoveAt(0);
+					// The aborted url stays queued, next after this one, so it loads again.
 				}
 				loaderQueue.Insert(0, url);
 				break;
@@ -167,13 +168,15 @@ public class TextureLoader
 		}
 		++loading;
 
-		while (www != null && !www.isDone)
+		// An abort or DestroyTexture disposes this download and may start another in www.
+		WWW download = www;
+		while (www == download && !www.isDone)
 		{
 			yield return null;
 		}
 
 		--loading;
-		if (www == null)
+		if (www != download)
 		{
 			yield break;
 		}

@@ -216,4 +216,27 @@ public class ChapterMenuTests : IDisposable
         ClickSlot(0);
         Assert.Equal("_1011_101", ConfigHelper.Clicks);
     }
+
+    [Fact]
+    public void TheThumbnailLoaderLoadsEveryUrlAfterAnAbortAndAfterADestroy()
+    {
+        TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        TextureLoader loader = new TextureLoader();
+        List<string> loaded = new List<string>();
+        Texture2D texture = loader["http://" + silent.LocalEndpoint + "/none.png", t => loaded.Add("none")];
+        texture = loader[server.Url + "files/thumbs/104.png", t => loaded.Add("104"), Priority.Aborted];
+        // 104 loads, then the aborted url, of a server that never answers, is asked for again.
+        Host.Wait(300);
+        Assert.Equal(new[] { "104" }, loaded);
+        Assert.Equal(1, Host.PendingRequests);
+
+        loader.DestroyTexture();
+        silent.Stop();
+        texture = loader[server.Url + "files/thumbs/201.png", t => loaded.Add("201")];
+        // A load that ends in Wait's last frame is taken up, and its callback run, in the next two.
+        Host.Wait();
+        Host.Frame(2);
+        Assert.Equal(new[] { "104", "none", "201" }, loaded);
+    }
 }

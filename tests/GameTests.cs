@@ -209,7 +209,7 @@ public class GameTests
         Assert.Equal("2", Part("Top/level").GetComponent<Renderer>().material.mainTexture.name);
         for (int i = 0; i < 1010; i++) Number.Instance.NumToTex(99);
         Assert.Equal(28, GameAttribute.LevelInt);
-        Assert.Equal(99991, GameAttribute.CurrScore);
+        Assert.Equal(99999, GameAttribute.CurrScore);
         Assert.NotNull(Part("UI/Finish/win"));
         Assert.Equal(0, Time.timeScale);
     }

@@ -109,10 +109,9 @@ public class MusicTests : System.IDisposable
         Assert.Equal(paused, player.CurrentTime);
         Click("play");
         Assert.True(player.IsPlaying);
-        // 1.9 s of 3 seeks to 1 s: the fraction is dropped.
         Host.Click(500 + 1048 * 1.9f / 3, 1420);
         Host.Frame();
-        Assert.InRange(player.CurrentTime, 1f, 1.1f);
+        Assert.InRange(player.CurrentTime, 1.9f, 2f);
         Host.Frame(80);
         Host.Wait();
         Host.Frame(20);
@@ -151,6 +150,16 @@ public class MusicTests : System.IDisposable
         Assert.Equal(1, second.Cache);
         Assert.Equal(0, first.Cache);
         Assert.Equal(new[] { 92 }, SongsHelper.CacheSongs.Select(s => s.Id));
+
+        // A stop, then a new play before the old load runs again: only the new song is loaded.
+        System.Net.Sockets.TcpListener silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        silent.Start();
+        player.Play(new Song { Id = 93, Path = "http://" + silent.LocalEndpoint + "/3.wav" });
+        player.Stop();
+        player.Play(new Song { Id = 94, Path = server.Url + "files/songs/2.wav" });
+        Host.Wait();
+        silent.Stop();
+        Assert.Equal(new[] { 92, 94 }, SongsHelper.CacheSongs.Select(s => s.Id));
     }
 
     [Fact]
