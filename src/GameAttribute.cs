@@ -10,7 +10,7 @@ public static class GameAttribute
     public static int[] RandomMax = new int[] { 18, 18, 11, 11, 12 };
     //随机的颜色个数
     public static int SetRandomNum = 5;
-    public static int HightScore = 0;//最高分
+    public static int HighScore = 0;//最高分
     public static int CurrScore = 0;//当前分数
     public static int GradeDis = 100;//连续多少传分
     public static bool Warning = false;//警告?

@@ -11,14 +11,14 @@ public class Number
     private UnityEngine.GameObject Snail;   //蜗牛物件
     private UnityEngine.GameObject Progress;//进度条
     private UnityEngine.GameObject NumObj;//数字物体
-    private int numBer;     //分数
+    private int score;     //分数
     private float SnailStep, ProgressStep;//蜗牛走动距离，进度条移动距离
     private int mLevel = 1;
     private float SnailStart = -16;  //蜗牛方法 移动起始坐标
     private float SnailEnd = 10; //蜗牛方法 移动结束坐标
     private float ProgressStart = 3.18f; //进度条 起始坐标
-    private float _tempX = -16; //蜗牛 临时移动
-    private float _tempScalX = 3.18f;//进度条临时计数
+    private float snailX = -16; //蜗牛 临时移动
+    private float progressScaleX = 3.18f;//进度条临时计数
 
     static Number instance;
     public static Number Instance
@@ -58,14 +58,13 @@ public class Number
         {
             c_addSum = GameAttribute.GradeDis - 1;//限定最大加分
         }
-        numBer += c_addSum;
+        score += c_addSum;
         levelObj.transform.localScale = new UnityEngine.Vector3(1.5f, 1, 0.48f);
         // The level is 1-based, so with GradeDis 100 a score of 250 gives level 3.
-        GameAttribute.LevelInt = numBer / GameAttribute.GradeDis + 1;
+        GameAttribute.LevelInt = score / GameAttribute.GradeDis + 1;
         if (GameAttribute.LevelInt > GameAttribute.LevelMax)
         {
-            // This clamps to 28 rather than to LevelMax, so the two must agree.
-            GameAttribute.LevelInt = 28;
+            GameAttribute.LevelInt = GameAttribute.LevelMax;
         }
         // The animation only plays on a change, and each change moves the marker by one step
         // regardless of how many levels passed.
@@ -78,15 +77,15 @@ public class Number
             DoProgressAni();
         }
         // When the score reaches 99999 the game ends with that score.
-        if (numBer >= 99999)
+        if (score >= 99999)
         {
-            numBer = 99999;
-            GameAttribute.CurrScore = numBer;
+            score = 99999;
+            GameAttribute.CurrScore = score;
             GameAttribute.Deaded = true;
             GameController.Instance.GameFinish();
             return;
         }
-        GameAttribute.CurrScore = numBer;
+        GameAttribute.CurrScore = score;
         WipeOutBlock.Instance.ForNumber(NumObj, GameAttribute.CurrScore);
     }
     /*蜗牛进度动画*/
@@ -95,23 +94,21 @@ public class Number
         // The size is fixed before ScaleFrom, so repeated tweens start from a known size.
         Snail.transform.localScale = new UnityEngine.Vector3(0.64f, 1, 0.32f);
         iTween.ScaleFrom(Snail, new UnityEngine.Vector3(0.68f, 1, 0.32f), 2);
-        _tempX += SnailStep;
-        iTween.MoveTo(Snail, new UnityEngine.Vector3(_tempX, 0, 36), 2); 
-        _tempScalX -= ProgressStep;
-        iTween.ScaleTo(Progress, new UnityEngine.Vector3(_tempScalX, 1, 0.32f), 2);
+        snailX += SnailStep;
+        iTween.MoveTo(Snail, new UnityEngine.Vector3(snailX, 0, 36), 2); 
+        progressScaleX -= ProgressStep;
+        iTween.ScaleTo(Progress, new UnityEngine.Vector3(progressScaleX, 1, 0.32f), 2);
     }
     /*数字管理复位*/
     public void IReset()
     {
-        numBer = 0;
+        score = 0;
         mLevel = 1;
-        _tempX = -16;
-        // These must match the values of _tempX and _tempScalX set in the field initializers, or
-        // progress would drift after a restart.
-        _tempScalX = 3.18f;
+        snailX = SnailStart;
+        progressScaleX = ProgressStart;
         levelObj.GetComponent<UnityEngine.Renderer>().material.mainTexture = WipeOutBlock.Instance.GameRes.GetTexture("top/Level/" + mLevel);
         WipeOutBlock.Instance.ForNumber(NumObj, 0);
         Snail.transform.localPosition = new UnityEngine.Vector3(SnailStart, 0, 0);
-        Progress.transform.localScale = new UnityEngine.Vector3(3.18f, Progress.transform.localScale.y, Progress.transform.localScale.z);
+        Progress.transform.localScale = new UnityEngine.Vector3(ProgressStart, Progress.transform.localScale.y, Progress.transform.localScale.z);
     }
 }

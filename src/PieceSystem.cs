@@ -26,13 +26,13 @@ public class PieceSystem : MonoBehaviour
     /// </summary>
     private float min = 1000f;
     private float allMin = 1000f;
-    private int tempSumCol;
+    private int columnPieceCount;
     /// <summary>
     /// Cannon energy. It starts at 30, grows by the combo value after each shot, and is zeroed by
     /// the full-board shot.
     /// </summary>
     private int currKillScore = 30;
-    private bool getCheckBomb;
+    private bool bombHit;
     private Hashtable piecePanelCHT = new Hashtable();
     private Hashtable piecePanel = new Hashtable();
     private int tempBegin;
@@ -42,7 +42,7 @@ public class PieceSystem : MonoBehaviour
     /// Combo counter. It rises by one per consecutive clearing shot and drops back to 1 on a shot
     /// that clears nothing.
     /// </summary>
-    private int tempInt = 1;
+    private int combo = 1;
 
     /// <summary>
     /// Snapshots of the blocks to explode. ExplosionAni removes entries from PieceTable, so it must
@@ -153,7 +153,7 @@ public class PieceSystem : MonoBehaviour
     private PieceAtt PieceInit(int c_row, int c_col, int c_tableIndex, bool c_haveBomb)
     {
         PieceAtt _pieceAtt = new PieceAtt();
-        _pieceAtt.PieceObj = Instantiate(piecePrefab) as GameObject;
+        _pieceAtt.PieceObj = Instantiate(piecePrefab);
         // Spawned fully transparent. The caller fades the block in with iTween.FadeTo.
         _pieceAtt.PieceObj.GetComponent<Renderer>().material.color = new Color(1f, 1f, 1f, 0f);
         // Child 0 is the explosion sprite. It stays hidden until Explosion() turns it on.
@@ -167,21 +167,21 @@ public class PieceSystem : MonoBehaviour
             // -1 lies outside the picture marks, which run from 1 to RandomMax, so a bomb never
             // joins a colour match.
             _pieceAtt.Mark = -1;
-            _pieceAtt.pieceText = bombTexture;
+            _pieceAtt.pieceTexture = bombTexture;
             _pieceAtt.PieceObj.name = "bomb";
         }
         else
         {
             _pieceAtt.pieceType = PieceType.Null;
             _pieceAtt.Mark = _assetsM.mark;
-            _pieceAtt.pieceText = _assetsM.picture;
+            _pieceAtt.pieceTexture = _assetsM.picture;
             _pieceAtt.PieceObj.name = "[" + c_row + "," + c_col + "]";
         }
         // Explosions are read from the asset entry even for a bomb, so c_tableIndex must be a
         // valid key in both cases.
         _pieceAtt.Explosions = _assetsM.explosions;
         // Material slot 1 carries the face picture. Slot 0 carries the tint that is faded.
-        _pieceAtt.PieceObj.GetComponent<Renderer>().materials[1].mainTexture = _pieceAtt.pieceText;
+        _pieceAtt.PieceObj.GetComponent<Renderer>().materials[1].mainTexture = _pieceAtt.pieceTexture;
         return _pieceAtt;
     }
 
@@ -196,10 +196,10 @@ public class PieceSystem : MonoBehaviour
     /// <summary>
     /// fire!
     /// </summary>
-    /// <param name="c_cloumnID">The selected column</param>
+    /// <param name="c_columnID">The selected column</param>
     /// <param name="c_ammoHtIndex">The index of the hashTable where the ammo is</param>
 
-    public void GetFirePiece(int c_cloumnID, int c_ammoHtIndex)
+    public void GetFirePiece(int c_columnID, int c_ammoHtIndex)
     {
         // With full energy, any fire triggers the board-clearing shot instead of placing a block.
         if (currKillScore >= GameAttribute.KillScoreMax)
@@ -214,9 +214,9 @@ public class PieceSystem : MonoBehaviour
         foreach (DictionaryEntry myDictionaryEntry in PieceTable)
         {
             PieceAtt pieceAtt = (PieceAtt)myDictionaryEntry.Value;
-            if (pieceAtt.ID[1] == c_cloumnID)
+            if (pieceAtt.ID[1] == c_columnID)
             {
-                tempSumCol++;
+                columnPieceCount++;
                 if (pieceAtt.Position.z < min)
                 {
                     min = pieceAtt.Position.z;
@@ -230,10 +230,10 @@ public class PieceSystem : MonoBehaviour
         }
         // Empty column: the block takes the current row index, the same row a newly spawned row
         // would use.
-        if (tempSumCol == 0)
+        if (columnPieceCount == 0)
         {
             // s Click column
-            AddAmmoPiece(GameAttribute.RowIndex, c_cloumnID, c_ammoHtIndex);
+            AddAmmoPiece(GameAttribute.RowIndex, c_columnID, c_ammoHtIndex);
             allMin = min;
         }
         else
@@ -243,11 +243,11 @@ public class PieceSystem : MonoBehaviour
                 PieceAtt pieceAtt = (PieceAtt)myDictionaryEntry.Value;
                 // The block nearest the player in this column sets the target. The new block goes
                 // one row lower, ID - 1.
-                if (pieceAtt.Position.z == min && pieceAtt.ID[1] == c_cloumnID)
+                if (pieceAtt.Position.z == min && pieceAtt.ID[1] == c_columnID)
                 {
                     ammoIDRow = pieceAtt.ID[0];
-                    AddAmmoPiece(ammoIDRow - 1, c_cloumnID, c_ammoHtIndex);
-                    tempSumCol = 0;
+                    AddAmmoPiece(ammoIDRow - 1, c_columnID, c_ammoHtIndex);
+                    columnPieceCount = 0;
                     break;
                 }
             }
@@ -268,7 +268,7 @@ public class PieceSystem : MonoBehaviour
         Ammo.Instance.ShowUpOrDown();
         yield return new WaitForSeconds(0.2f);
         iTween.ShakePosition(WipeOutBlock.Instance.MyCamera.gameObject, new Vector3(1f, 1f, 1f), 0.5f);
-        DesroyPieceAll();
+        DestroyPieceAll();
         yield return new WaitForSeconds(0.4f);
         WipeOutBlock.Instance.Fire(false);
         yield return new WaitForSeconds(0.8f);
@@ -294,12 +294,12 @@ public class PieceSystem : MonoBehaviour
         // lands.
         _pieceAtt.PieceObj.GetComponent<BoxCollider>().enabled = false;
         _pieceAtt.PieceObj.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
-        // The cannon turns to face the target. CannoRotZero turns it back to zero after the shot.
+        // The cannon turns to face the target. CannonRotZero turns it back to zero after the shot.
         Cannon.transform.LookAt(_pieceAtt.Position);
-        StartCoroutine(CannoRotZero(_pieceAtt, _pieceAtt.Position));
+        StartCoroutine(CannonRotZero(_pieceAtt, _pieceAtt.Position));
     }
 
-    private IEnumerator CannoRotZero(PieceAtt c_pieceAtt, Vector3 c_target)
+    private IEnumerator CannonRotZero(PieceAtt c_pieceAtt, Vector3 c_target)
     {
         yield return new WaitForSeconds(0.2f);
         iTween.ScaleFrom(Cannon, new Vector3(1.4f, 1f, 0.5f), 0.5f);
@@ -323,7 +323,7 @@ public class PieceSystem : MonoBehaviour
     /// </summary>
     private void CheckBomb(PieceAtt c_pieceAtt)
     {
-        getCheckBomb = false;
+        bombHit = false;
         foreach (DictionaryEntry myDictionaryEntry in PieceTable)
         {
             PieceAtt _pieceAtt = (PieceAtt)myDictionaryEntry.Value;
@@ -334,13 +334,13 @@ public class PieceSystem : MonoBehaviour
             {
                 if (_pieceAtt.pieceType == PieceType.Bomb)
                 {
-                    getCheckBomb = true;
-                    DesroyPieceTen(_pieceAtt.ID[0], _pieceAtt.ID[1]);
+                    bombHit = true;
+                    DestroyPieceTen(_pieceAtt.ID[0], _pieceAtt.ID[1]);
                     break;
                 }
             }
         }
-        if (!getCheckBomb)
+        if (!bombHit)
         {
             CheckMark(c_pieceAtt);
         }
@@ -395,7 +395,7 @@ public class PieceSystem : MonoBehaviour
         }
     }
 
-    private bool JudgeExist(PieceAtt c_GetPieceAtt)
+    private bool JudgeExist(PieceAtt c_pieceAtt)
     {
         existed = false;
 
@@ -404,7 +404,7 @@ public class PieceSystem : MonoBehaviour
             PieceAtt _pieceAtt = (PieceAtt)myDictionaryEntry.Value;
             // Reference equality on the ID arrays: this checks whether the same block is already
             // in the group.
-            if (c_GetPieceAtt.ID == _pieceAtt.ID)
+            if (c_pieceAtt.ID == _pieceAtt.ID)
             {
                 existed = true;
             }
@@ -419,16 +419,16 @@ public class PieceSystem : MonoBehaviour
         if (piecePanelCHT.Count >= 3)
         {
             /******BONUS!******/
-            tempInt++;
-            int _tempInt = 0;
+            combo++;
+            int clearedCount = 0;
             foreach (DictionaryEntry eachValue in piecePanelCHT)
             {
                 PieceAtt _Att = (PieceAtt)eachValue.Value;
                 // Removed from PieceTable before the delay, so other logic stops seeing the block
                 // while it disappears.
                 PieceTable.Remove(_Att.ID[0] + "-" + _Att.ID[1]);
-                _tempInt++;
-                ScoreAdd(_tempInt);
+                clearedCount++;
+                ScoreAdd(clearedCount);
                 SoundPlayer.Player.PlayOneShot(WipeOutBlock.Instance.GameRes.GetObject<AudioClip>("audio/kill"), false);
                 // Blocks vanish one after another, 0.05 s apart.
                 yield return new WaitForSeconds(0.05f);
@@ -439,16 +439,16 @@ public class PieceSystem : MonoBehaviour
         }
         else
         {
-            tempInt = 1;
+            combo = 1;
         }
         // Energy gain equals the combo value. For example, the second clearing shot in a row adds
         // 2, and a miss adds 1.
-        currKillScore += tempInt;
+        currKillScore += combo;
         WipeOutBlock.Instance.CannonEnergy(currKillScore);
         firing = false;
     }
 
-    private void DesroyPieceTen(int c_row, int c_col)
+    private void DestroyPieceTen(int c_row, int c_col)
     {
         bombTen.Clear();
         foreach (DictionaryEntry myDictionaryEntry in PieceTable)
@@ -474,11 +474,11 @@ public class PieceSystem : MonoBehaviour
         yield return new WaitForSeconds(0.4f);
         // Starts at 0 and is raised before each score, so the scores for pieces 1, 2, 3, 4 are 1,
         // 1, 1, 2.
-        int _tempInt = 0;
+        int clearedCount = 0;
         foreach (DictionaryEntry eachValue in c_hashTable)
         {
-            _tempInt++;
-            ScoreAdd(_tempInt);
+            clearedCount++;
+            ScoreAdd(clearedCount);
             PieceAtt _Att = (PieceAtt)eachValue.Value;
             PieceTable.Remove(_Att.ID[0] + "-" + _Att.ID[1]);
             WipeOutBlock.Instance.Explosion(_Att.PieceObj.transform.GetChild(0).gameObject, false);
@@ -489,7 +489,7 @@ public class PieceSystem : MonoBehaviour
         firing = false;
     }
 
-    private void DesroyPieceAll()
+    private void DestroyPieceAll()
     {
         bombAll.Clear();
         foreach (DictionaryEntry myDictionaryEntry in PieceTable)
@@ -513,11 +513,11 @@ public class PieceSystem : MonoBehaviour
     /// Each cleared piece scores 1 up to the third, then one more per piece. For example, the 4th
     /// scores 2 and the 5th scores 3.
     /// </summary>
-    private void ScoreAdd(int c_tempInt)
+    private void ScoreAdd(int c_clearedCount)
     {
-        if (c_tempInt >= 3)
+        if (c_clearedCount >= 3)
         {
-            Number.Instance.NumToTex(c_tempInt - 2);
+            Number.Instance.NumToTex(c_clearedCount - 2);
         }
         else
         {
@@ -532,7 +532,7 @@ public class PieceSystem : MonoBehaviour
         // Same starting values as the field initialisers, so a restarted game behaves like a fresh
         // one.
         currKillScore = 30;
-        tempInt = 1;
+        combo = 1;
         allMin = 1000;
         loadingComplete = false;
         firing = false;
@@ -559,7 +559,7 @@ public class PieceSystem : MonoBehaviour
         public Vector3 Position;
 
         //texture
-        public Texture pieceText;
+        public Texture pieceTexture;
         // Object explosion animation
         public Texture[] Explosions;
         //Block attributes 

@@ -20,7 +20,7 @@ public class PuzzleGame : MonoBehaviour, IGame
         returnStyle.normal.background = new LocalResources("Interface").GetTexture2D("return");
         pictures = chapterRes.LoadAll<Texture>("pictures");
 
-        GameObject puzzle = (GameObject)Instantiate(gameRes.GetObject<GameObject>("PuzzleModule"));
+        GameObject puzzle = Instantiate(gameRes.GetObject<GameObject>("PuzzleModule"));
         puzzle.transform.parent = this.transform;
         puzzleModule = puzzle.AddComponent<PuzzleModule>();
         puzzleModule.GameRes = gameRes;
@@ -31,7 +31,7 @@ public class PuzzleGame : MonoBehaviour, IGame
 
     private void NextPicture()
     {
-        puzzleModule.SwicthPuzzleUnit(pictures[pictureIndex++ % pictures.Length]);
+        puzzleModule.SwitchPuzzleUnit(pictures[pictureIndex++ % pictures.Length]);
     }
 
     void OnGUI()

@@ -21,7 +21,7 @@ public class PuzzleModule : MonoBehaviour
 	{
         public Transform Transform;
 		public Vector3 OriginalPosition;
-		public bool Macth;
+		public bool Match;
         public int Count;
     }
 	public event Action MatchSuccess;
@@ -72,7 +72,7 @@ public class PuzzleModule : MonoBehaviour
 			screenPoint = myCamera.WorldToScreenPoint (hitObject.position);
 			offset = hitObject.position - myCamera.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, screenPoint.z));
 			// A lifted piece always loses its match, so success needs every piece put back again.
-			originalPositionList.Find (m => m.Transform == hitObject).Macth = false;
+			originalPositionList.Find (m => m.Transform == hitObject).Match = false;
 			foreach (MatchInfo item in originalPositionList) {
 				// The pick-up radius is 40 pixels on a 1536-pixel-high screen, scaled with integer
 				// division; at 768 high it is 40*768/1536 = 20. Only the first slot within range
@@ -95,8 +95,8 @@ public class PuzzleModule : MonoBehaviour
 					hitObject.position = new Vector3 (hitObject.position.x, 0, hitObject.position.z);
 					SoundPlayer.Player.PlayOneShot (new LocalResources ("Games").GetObject<AudioClip> ("Sound/拼图"), false);
 					if (item.Transform == hitObject) {
-						originalPositionList.Find (m => m.Transform == hitObject).Macth = true;
-						if (originalPositionList.FindAll (m => m.Macth).Count == originalPositionList.Count) {
+						originalPositionList.Find (m => m.Transform == hitObject).Match = true;
+						if (originalPositionList.FindAll (m => m.Match).Count == originalPositionList.Count) {
 							MatchSuccess ();
 						}
 					}
@@ -111,19 +111,19 @@ public class PuzzleModule : MonoBehaviour
 		}
 	}
 
-	public void SwicthPuzzleUnit (Texture texture)
+	public void SwitchPuzzleUnit (Texture texture)
 	{
 		// Stopping by name works only because the coroutine is started by name.
-		StopCoroutine ("ISwicthPuzzleUnit");
-		StartCoroutine ("ISwicthPuzzleUnit", texture);
+		StopCoroutine ("ISwitchPuzzleUnit");
+		StartCoroutine ("ISwitchPuzzleUnit", texture);
 	}
 
 	public void DestroyPuzzleUnit(){
-		StopCoroutine ("ISwicthPuzzleUnit");
+		StopCoroutine ("ISwitchPuzzleUnit");
 		Destroy (puzzleUnit);
 	}
 
-	IEnumerator ISwicthPuzzleUnit (Texture texture)
+	IEnumerator ISwitchPuzzleUnit (Texture texture)
 	{
 		// Input stays blocked until the pieces have spread.
 		readyGo = false;

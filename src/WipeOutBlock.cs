@@ -45,7 +45,7 @@ public class WipeOutBlock : MonoBehaviour, IGame
     }
 
     public static WipeOutBlock Instance;
-    private Texture[] threeNum;
+    private Texture[] readyGoTextures;
     private float uvY = 0.5f;
 
     private void Init()
@@ -57,7 +57,7 @@ public class WipeOutBlock : MonoBehaviour, IGame
         returnStyle = new GUIStyle();
         returnStyle.normal.background = new LocalResources("Interface").GetTexture2D("return");
 
-        GameObject game = (GameObject)Instantiate(gameRes.GetObject<GameObject>("WipeOutBlock"));
+        GameObject game = Instantiate(gameRes.GetObject<GameObject>("WipeOutBlock"));
         game.name = "WipeOutBlock";
         game.transform.parent = this.transform;
         Number.Instance.Init();
@@ -66,10 +66,8 @@ public class WipeOutBlock : MonoBehaviour, IGame
         mark = GameObject.Find("WipeOutBlock/UI/Mark");
         readyGo = GameObject.Find("WipeOutBlock/UI/readyGo");
 
-        GameObject motor1 = GameObject.Find("WipeOutBlock/Environment/Monitoring/DeadMotor");
-        motor1.AddComponent<Monitoring>();
-        GameObject motor2 = GameObject.Find("WipeOutBlock/Environment/Monitoring/WarningMotor");
-        motor2.AddComponent<Monitoring>();
+        GameObject.Find("WipeOutBlock/Environment/Monitoring/DeadMotor").AddComponent<Monitoring>();
+        GameObject.Find("WipeOutBlock/Environment/Monitoring/WarningMotor").AddComponent<Monitoring>();
 
         waterObj = GameObject.Find("WipeOutBlock/shalou/shui");
         turnObj = GameObject.Find("WipeOutBlock/shalou/RotSet");
@@ -177,10 +175,10 @@ public class WipeOutBlock : MonoBehaviour, IGame
         Texture[] numTex = gameRes.LoadAll<Texture>("Texture/top/Number");
         // Zero-padded to 5 digits. Child i shows digit 4 - i, so child 0 is the ones digit. For
         // example, 123 becomes "00123" and child 0 shows 3.
-        string anum = num.ToString("00000");
+        string digits = num.ToString("00000");
         for (int i = 0; i < 5; i++)
         {
-            numObj.transform.FindChild(i.ToString()).GetComponent<Renderer>().material.mainTexture = numTex[int.Parse(anum.Substring(4 - i, 1))];
+            numObj.transform.FindChild(i.ToString()).GetComponent<Renderer>().material.mainTexture = numTex[int.Parse(digits.Substring(4 - i, 1))];
         }
     }
 
@@ -203,18 +201,18 @@ public class WipeOutBlock : MonoBehaviour, IGame
 
     private IEnumerator DoAni()
     {
-        threeNum = gameRes.LoadAll<Texture>("Texture/readygo");
+        readyGoTextures = gameRes.LoadAll<Texture>("Texture/readygo");
         // Shows frame 1, then frame 0, each for 0.5 s. Frame 2 is set afterwards for the next
         // round.
         for (int i = 1; i >= 0; i--)
         {
             iTween.ScaleFrom(readyGo, Vector3.zero, 0.2f);
-            readyGo.GetComponent<Renderer>().material.mainTexture = threeNum[i];
+            readyGo.GetComponent<Renderer>().material.mainTexture = readyGoTextures[i];
             yield return new WaitForSeconds(0.5f);
         }
         mark.SetActive(false);
         readyGo.SetActive(false);
-        readyGo.GetComponent<Renderer>().material.mainTexture = threeNum[2];
+        readyGo.GetComponent<Renderer>().material.mainTexture = readyGoTextures[2];
     }
 
     public assetsM CalcLoadAsset(int c_sortIndex)
@@ -222,8 +220,7 @@ public class WipeOutBlock : MonoBehaviour, IGame
         // Random.Range with int arguments excludes the upper bound, so the mark runs from 1 to
         // RandomMax inclusive.
         int _randomMarkIndex = Random.Range(1, GameAttribute.RandomMax[c_sortIndex] + 1);
-        assetsM am = new assetsM { mark = _randomMarkIndex, picture = gameRes.GetTexture("picture/" + c_sortIndex + "/" + _randomMarkIndex) };
-        return am;
+        return new assetsM { mark = _randomMarkIndex, picture = gameRes.GetTexture("picture/" + c_sortIndex + "/" + _randomMarkIndex) };
     }
     private IEnumerator Hourglass()
     {
