@@ -38,7 +38,7 @@ public class ChapterMainView {
 	private Texture lightBulbOff;
     private Texture lightBulbOn;
 
-	private Rect lightBulbPositon;
+	private Rect lightBulbPosition;
 
 	private GUIStyle lightBulbStyle;
 
@@ -198,11 +198,11 @@ public class ChapterMainView {
 		if (position.x == 0) {
 			
 			if (GUI.Button(previousRect, string.Empty, previousStyle)) {
-				SwicthPage(false);
+				SwitchPage(false);
 			}
 			
 			if (GUI.Button(nextRect, string.Empty, nextStyle)) {
-				SwicthPage(true);
+				SwitchPage(true);
 			}
 		}
 		
@@ -232,7 +232,7 @@ public class ChapterMainView {
 		}
 	}
 
-	public void SwicthPage(bool next) {
+	public void SwitchPage(bool next) {
 		
 		SoundPlayer.Player.Click();
 		pageScroller.AutoMotion(next);
@@ -349,14 +349,14 @@ public class ChapterMainView {
 		}
 		
 		if (assetManager.Progress != -1) {
-            GUI.DrawTexture(lightBulbPositon, lightBulbOff);
+            GUI.DrawTexture(lightBulbPosition, lightBulbOff);
             // The bulb fills from 27.5% at progress 0, and jumps to full once the fill passes 75%,
             // which happens at progress above 0.95.
             float factor = 0.275f + assetManager.Progress * 0.5f;
             factor = (factor > 0.75f) ? 1 : factor;
-            GUI.DrawTextureWithTexCoords(new Rect(lightBulbPositon.x, lightBulbPositon.yMax - lightBulbPositon.height * factor, lightBulbPositon.width, lightBulbPositon.height * factor), lightBulbOn, new Rect(0, 0, 1, factor));
+            GUI.DrawTextureWithTexCoords(new Rect(lightBulbPosition.x, lightBulbPosition.yMax - lightBulbPosition.height * factor, lightBulbPosition.width, lightBulbPosition.height * factor), lightBulbOn, new Rect(0, 0, 1, factor));
             lightBulbStyle.fontSize = screen.FontSize(42);
-			GUI.Label(new Rect(lightBulbPositon.x, lightBulbPositon.y - lightBulbPositon.height * 0.2f, lightBulbPositon.width, lightBulbPositon.height * 0.2f), (assetManager.Progress * 100).ToString("f0"), lightBulbStyle);
+			GUI.Label(new Rect(lightBulbPosition.x, lightBulbPosition.y - lightBulbPosition.height * 0.2f, lightBulbPosition.width, lightBulbPosition.height * 0.2f), (assetManager.Progress * 100).ToString("f0"), lightBulbStyle);
 	    }		
 	}
 
@@ -392,8 +392,8 @@ public class ChapterMainView {
 			
 			// The bulb is placed over the tapped card's slot in the 3x2 grid, offset by 1400 per
 			// page, which is the same layout ChapterSubView uses.
-			int currentIndex = targetIndex % 6;
-			lightBulbPositon = screen.CanvasRectNonScale(195 + 430 * (currentIndex % 3) + 1400 * currentPage, 130 + 420 * (currentIndex / 3), 150, 150);
+			int currentIndex = targetIndex % numPerPage;
+			lightBulbPosition = screen.CanvasRectNonScale(195 + 430 * (currentIndex % 3) + 1400 * currentPage, 130 + 420 * (currentIndex / 3), 150, 150);
         } else {
             EnterShowPageView(new LocalResources(chapter.Path));
         }
