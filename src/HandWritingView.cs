@@ -479,9 +479,9 @@ public class HandWritingView : MonoBehaviour
         GUI.EndGroup();
     }
 
-    Rect ScaleRect(Rect source, float scaleVaule)
+    Rect ScaleRect(Rect source, float scaleValue)
     {
-        return new Rect(source.xMin * scaleVaule, source.yMin * scaleVaule, source.width * scaleVaule, source.height * scaleVaule);
+        return new Rect(source.xMin * scaleValue, source.yMin * scaleValue, source.width * scaleValue, source.height * scaleValue);
     }
 
     /// <summary>

@@ -404,9 +404,9 @@ public class ShowPageView : MonoBehaviour
     /// This scales position and size about the group origin. For example, with scale 1.263 a
     /// 128x128 button at (0,544) becomes about 161.7x161.7 at (0,687).
     /// </summary>
-    private Rect ScaleRect(Rect source, float scaleVaule)
+    private Rect ScaleRect(Rect source, float scaleValue)
     {
-        return new Rect(source.xMin * scaleVaule, source.yMin * scaleVaule, source.width * scaleVaule, source.height * scaleVaule);
+        return new Rect(source.xMin * scaleValue, source.yMin * scaleValue, source.width * scaleValue, source.height * scaleValue);
     }
 
     /// <summary>
@@ -577,7 +577,7 @@ public class ShowPageView : MonoBehaviour
             // The music player is a separate prefab. This view is disabled and hidden, not
             // destroyed, and the player gets a reference back so it can re-enable it. OnEnable
             // then shows the clips and cartoon again.
-            GameObject clone = GameObject.Instantiate(new LocalResources("MusicPlayer").GetObject<GameObject>("MusicPlayer")) as GameObject;
+            GameObject clone = GameObject.Instantiate(new LocalResources("MusicPlayer").GetObject<GameObject>("MusicPlayer"));
             clone.GetComponent<MusicPlayerView>().PreviousView = this;
             this.enabled = false;
         }
