@@ -6,55 +6,54 @@ public class Drawing
     /// <summary>
     /// from and to are 0..1 texture coordinates, rad is in pixels, and hardness scales the blend.
     /// </summary>
-    public static void PaintLine(Vector2 from, Vector2 to, float rad, Color col, float hardness, Texture2D te)
+    public static void PaintLine(Vector2 from, Vector2 to, float rad, Color col, float hardness, Texture2D texture)
     {
-        float inwardRadius = rad;
-        from = new Vector2(from.x * te.width, from.y * te.height); to = new Vector2(to.x * te.width, to.y * te.height);
+        from = new Vector2(from.x * texture.width, from.y * texture.height); to = new Vector2(to.x * texture.width, to.y * texture.height);
 
         // Bounds are padded by the radius and clamped so GetPixels stays inside the texture.
-        int minY = Mathf.Clamp( (int)(Mathf.Min (from.y, to.y) - inwardRadius), 0, te.height);
-        int minX = Mathf.Clamp( (int)(Mathf.Min (from.x, to.x) - inwardRadius), 0, te.width );
-        int maxY = Mathf.Clamp( (int)(Mathf.Max (from.y, to.y) + inwardRadius), 0, te.height);
-        int maxX = Mathf.Clamp( (int)(Mathf.Max (from.x, to.x) + inwardRadius), 0, te.width);
+        int minY = Mathf.Clamp( (int)(Mathf.Min (from.y, to.y) - rad), 0, texture.height);
+        int minX = Mathf.Clamp( (int)(Mathf.Min (from.x, to.x) - rad), 0, texture.width );
+        int maxY = Mathf.Clamp( (int)(Mathf.Max (from.y, to.y) + rad), 0, texture.height);
+        int maxX = Mathf.Clamp( (int)(Mathf.Max (from.x, to.x) + rad), 0, texture.width);
 
         int w = maxX - minX; int h = maxY - minY;
 
         // Squared distances avoid a sqrt per pixel; the +1 leaves a one-pixel margin for the faded
         // edge.
-        float inwardRadiusSqr = (rad + 1) * (rad + 1);
-        Color[] c = te.GetPixels(minX, minY, w, h);
+        float paddedRadiusSqr = (rad + 1) * (rad + 1);
+        Color[] pixels = texture.GetPixels(minX, minY, w, h);
         Vector2 cPos = new Vector2(minX, minY);
         for (int i = 0; i < h; i++) {
             for (int j = 0; j < w; j++) {
                 Vector2 p = new Vector2(j, i) + cPos;
                 Vector2 p2 = p + new Vector2(.5f, .5f);
                 float dist = (p2 - NearestPointStrict (from, to, p2)).sqrMagnitude;
-                if (dist > inwardRadiusSqr)
+                if (dist > paddedRadiusSqr)
                     continue;
 
                 // Weight is about 0.94 at the centre and about 0.003 at rad.
                 dist = GaussFalloff(Mathf.Sqrt(dist), rad) * hardness;
                 Color pointColor;
                 if (dist > 0)
-                    pointColor = Color.Lerp(c[i*w+j], col, dist);
+                    pointColor = Color.Lerp(pixels[i*w+j], col, dist);
                 else
-                    pointColor = c[i * w + j];
-                    c [i * w + j] = pointColor;    
+                    pointColor = pixels[i * w + j];
+                    pixels [i * w + j] = pointColor;    
             }
         }
 
         // Only the bounding block is written, and nothing shows until the caller calls Apply.
-        te.SetPixels((int)cPos.x, (int)cPos.y, w, h, c);
+        texture.SetPixels((int)cPos.x, (int)cPos.y, w, h, pixels);
     }
 
-    public static Texture2D Restore(Color col,Texture2D te) {
+    public static Texture2D Restore(Color col,Texture2D texture) {
         
-        for (int i = 0; i < te.height; i++) {
-            for (int j = 0; j < te.width; j++) {
-                te.SetPixel( j, i, col);
+        for (int i = 0; i < texture.height; i++) {
+            for (int j = 0; j < texture.width; j++) {
+                texture.SetPixel( j, i, col);
             }
         }
-        return te;
+        return texture;
     }
 
 

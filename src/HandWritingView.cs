@@ -27,7 +27,7 @@ public class HandWritingView : MonoBehaviour
     Tool tool;
     Tool lastTool;
 
-    string target;
+    string saveFolder;
     /// <summary>
     /// Index of the current line in lineFrames; Clear sets it to -1, so the first stroke makes it
     /// 0.
@@ -76,8 +76,8 @@ public class HandWritingView : MonoBehaviour
     void Awake()
     {
         // Saved writings sit in a folder named by a hash of a fixed key, under persistent data.
-        target = CHPath.PersistentDataFilePath + Md5Hash.GetMd5Hash("HandWriting3_0") + "/";
-        IOHandle.CreateDirectory(target);
+        saveFolder = CHPath.PersistentDataFilePath + Md5Hash.GetMd5Hash("HandWriting3_0") + "/";
+        IOHandle.CreateDirectory(saveFolder);
 
         resources = new LocalResources("Painter");
         blackboardTex = resources.GetTexture("blackboard");
@@ -118,9 +118,9 @@ public class HandWritingView : MonoBehaviour
     /// A right swipe moves to the previous writing and a left swipe to the next; both stop at the
     /// ends of the list.
     /// </summary>
-    void OnDrag(GestureDirection obj)
+    void OnDrag(GestureDirection direction)
     {
-        if (obj == GestureDirection.Right)
+        if (direction == GestureDirection.Right)
         {
             if (favoriteIndex <= 0) return;
 
@@ -129,7 +129,7 @@ public class HandWritingView : MonoBehaviour
             return;
         }
 
-        if (obj == GestureDirection.Left)
+        if (direction == GestureDirection.Left)
         {
             if (favoriteIndex >= favoriteCount - 1) return;
 
@@ -274,10 +274,10 @@ public class HandWritingView : MonoBehaviour
             {
                 // Points are stored as 0 to 1 fractions of the board so replay does not depend on
                 // its pixel size.
-                var v1 = new Vector2(dragEnd.x / rect.width, dragEnd.y / rect.height);
-                var v2 = new Vector2(preDrag.x / rect.width, preDrag.y / rect.height);
-                Brush(v1, v2, brush);
-                lineFrames[lineIndex].Segments.Add(new StrokeSegment() { Start = (SerializableVector2)v1, End = (SerializableVector2)v2 });
+                var point = new Vector2(dragEnd.x / rect.width, dragEnd.y / rect.height);
+                var previousPoint = new Vector2(preDrag.x / rect.width, preDrag.y / rect.height);
+                Brush(point, previousPoint, brush);
+                lineFrames[lineIndex].Segments.Add(new StrokeSegment() { Start = point, End = previousPoint });
                 preDrag = dragEnd;
             }
         }
@@ -518,7 +518,7 @@ public class HandWritingView : MonoBehaviour
         // The file name is the current tick count, so names sort by save time.
         string fileName = DateTime.Now.Ticks.ToString();
 
-        FileStream fs = new FileStream(target + fileName, FileMode.Create);
+        FileStream fs = new FileStream(saveFolder + fileName, FileMode.Create);
 
         BinaryFormatter bf = new BinaryFormatter();
         try
@@ -554,7 +554,7 @@ public class HandWritingView : MonoBehaviour
 
         }, () =>
         {
-            IOHandle.Delete(target + favoritePaths[favoriteIndex]);
+            IOHandle.Delete(saveFolder + favoritePaths[favoriteIndex]);
             favoritePaths.Remove(favoritePaths[favoriteIndex]);
             HandWritingHelper.Update();
             favoriteCount = favoritePaths.Count;
@@ -611,9 +611,9 @@ public class HandWritingView : MonoBehaviour
         }
 
         // A file that has gone missing is dropped from the list instead of being read.
-        if (IOHandle.Exists(target + fileName))
+        if (IOHandle.Exists(saveFolder + fileName))
         {
-            FileStream fs = new FileStream(target + fileName, FileMode.Open);
+            FileStream fs = new FileStream(saveFolder + fileName, FileMode.Open);
             try
             {
                 BinaryFormatter bf = new BinaryFormatter();

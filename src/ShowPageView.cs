@@ -360,21 +360,21 @@ public class ShowPageView : MonoBehaviour
         currentItemID = index;
         pinyinFontSize = 125;
         pinyinStyle.fontSize = screen.FontSizeNonScale(pinyinFontSize);
-        Vector2 areaRect = pinyinStyle.CalcSize(new GUIContent(items[currentItemID].Pinyin));
-        while (pinyinRect.x + areaRect.x > Screen.width)
+        Vector2 pinyinSize = pinyinStyle.CalcSize(new GUIContent(items[currentItemID].Pinyin));
+        while (pinyinRect.x + pinyinSize.x > Screen.width)
         {
             pinyinFontSize -= 5;
             pinyinStyle.fontSize = screen.FontSizeNonScale(pinyinFontSize);
-            areaRect = pinyinStyle.CalcSize(new GUIContent(items[currentItemID].Pinyin));
+            pinyinSize = pinyinStyle.CalcSize(new GUIContent(items[currentItemID].Pinyin));
         }
         englishFontSize = 112;
         englishStyle.fontSize = screen.FontSizeNonScale(englishFontSize);
-        Vector2 englishRegion = englishStyle.CalcSize(new GUIContent(items[currentItemID].English));
-        while (englishRect.x + englishRegion.x > Screen.width)
+        Vector2 englishSize = englishStyle.CalcSize(new GUIContent(items[currentItemID].English));
+        while (englishRect.x + englishSize.x > Screen.width)
         {
             englishFontSize -= 5;
             englishStyle.fontSize = screen.FontSizeNonScale(englishFontSize);
-            englishRegion = englishStyle.CalcSize(new GUIContent(items[currentItemID].English));
+            englishSize = englishStyle.CalcSize(new GUIContent(items[currentItemID].English));
         }
         // While the handwriting view is open it has to follow the card being shown. In copy mode
         // the clips are also flipped to their back side.

@@ -15,18 +15,18 @@ namespace com.SoltaTra.Model
         /// </summary>
         public Calendar()
         {
-            DateTime d = DateTime.Today;
+            DateTime today = DateTime.Today;
             Years = new List<int>(16);
             for (int i = 15; i >= 0; i--)
             {
-                Years.Add(d.Year - i);
+                Years.Add(today.Year - i);
             }
 
             Months = new List<int>(12);
             for (int i = 1; i <= 12; i++)
                 Months.Add(i);
 
-            int days=DateTime.DaysInMonth(d.Year,d.Month);
+            int days=DateTime.DaysInMonth(today.Year,today.Month);
             Days = new List<int>(days);
             for (int i = 1; i <= days; i++)
                 Days.Add(i);
