@@ -36,7 +36,6 @@ public class APIQueryHelper
     public static void QueryEarlyLearningInfo(Action<EarlyLearningInfo> callback, string flag)
     {
         String url = "get_info";
-        var action = callback;
         Dictionary<String, String> dic = new Dictionary<string, string>();
         dic.Add("flag", flag);
         dic.Add("deviceid", ConfigHelper.DeviceId);
@@ -47,13 +46,12 @@ public class APIQueryHelper
         dic.Add("points", EarlyLearningHelper.Basics.Points.ToString());
         dic.Add("devicemodel", ConfigHelper.DeviceModel);
         dic.Add("clicks", ConfigHelper.Clicks);
-        Post(url, action, dic);
+        Post(url, callback, dic);
     }
 
     public static void QueryMusic(int pageIndex,int categoryId,Action<List<Song>> callback)
     {
         String url = "get_music";
-        var action = callback;
         Dictionary<String, String> dic = new Dictionary<string, string>();
         // The caller's page index is zero-based while the server expects one-based, so index 0 is
         // sent as "1".
@@ -61,23 +59,21 @@ public class APIQueryHelper
         // Page size is fixed at 16 for both listing and name search.
         dic.Add("pageSize", "16");
         dic.Add("categoryId", categoryId.ToString());
-        Post(url, action, dic);
+        Post(url, callback, dic);
     }
 
     public static void QueryMusicByName(string name,int categoryId, Action<List<Song>> callback)
     {
         String url = "get_musicbyname";
-        var action = callback;
         Dictionary<String, String> dic = new Dictionary<string, string>();
         dic.Add("name", name);
         dic.Add("pageSize", "16");
         dic.Add("categoryId", categoryId.ToString());
-        Post(url, action, dic);
+        Post(url, callback, dic);
     }
     public static void Feedback(string content, string contact, Action<string> callback)
     {
         String url = "feedback";
-        var action = callback;
         Dictionary<String, String> dic = new Dictionary<string, string>();
         dic.Add("deviceid", ConfigHelper.DeviceId);
         dic.Add("content", content);
@@ -85,19 +81,18 @@ public class APIQueryHelper
         // The salt is the device id encrypted with the stored key, sent alongside the plain device
         // id.
         dic.Add("salt", XXTEA.NetEncrypt(ConfigHelper.DeviceId, StorageHelper.Key));
-        Post(url, action, dic);
+        Post(url, callback, dic);
     }
 
     public static void AwardPoints(int points,string source,Action<string> callback)
     {
         String url = "awardpoints";
-        var action = callback;
         Dictionary<String, String> dic = new Dictionary<string, string>();
         dic.Add("deviceid", ConfigHelper.DeviceId);
         dic.Add("points", points.ToString());
         dic.Add("source", source);
         dic.Add("salt", XXTEA.NetEncrypt(ConfigHelper.DeviceId, StorageHelper.Key));
-        Post(url, action, dic);
+        Post(url, callback, dic);
     }
 
     public static void ContentPurchase(string contentsId, int contentType, Action<List<string>> callback)
@@ -132,10 +127,9 @@ public class APIQueryHelper
     public static void QueryRealUrl(string url, Action<Dictionary<string, string>> callback)
     {
         String requestUrl = "get_realdownloadurl";
-        var action = callback;
         Dictionary<String, String> dic = new Dictionary<string, string>();
         dic.Add("url", url);
-        Post(requestUrl, action, dic);
+        Post(requestUrl, callback, dic);
     }
 
     public static void SengSMS(string phone, Action<string> callback)

@@ -24,10 +24,10 @@ public class LocalResources : CHResources
 
     public override T GetObject<T>(string objectName)
     {
-        T temp = Resources.Load<T>(folder + "/" + objectName);
-        if (temp)
+        T asset = Resources.Load<T>(folder + "/" + objectName);
+        if (asset)
         {
-            return temp;
+            return asset;
         }
         Debug.LogError("[" + folder + "/" + objectName + "] Non Exist");
         return new Object() as T;
@@ -35,10 +35,10 @@ public class LocalResources : CHResources
 
     public override T GetObject<T>()
     {
-        T temp = Resources.Load<T>(folder);
-        if (temp)
+        T asset = Resources.Load<T>(folder);
+        if (asset)
         {
-            return temp;
+            return asset;
         }
         Debug.LogError("[" + folder + "] Non Exist");
         return new Object() as T;
@@ -46,10 +46,10 @@ public class LocalResources : CHResources
 
     public override Texture GetTexture(string textureName)
     {
-        Texture temp = Resources.Load<Texture>(folder + "/" + textureName);
-        if (temp)
+        Texture asset = Resources.Load<Texture>(folder + "/" + textureName);
+        if (asset)
         {
-            return temp;
+            return asset;
         }
         Debug.LogError("[" + folder + "/" + textureName + "] Non Exist");
         return null;
@@ -57,10 +57,10 @@ public class LocalResources : CHResources
 
     public override Texture2D GetTexture2D(string textureName)
     {
-        Texture2D temp = Resources.Load<Texture2D>(folder + "/" + textureName);
-        if (temp)
+        Texture2D asset = Resources.Load<Texture2D>(folder + "/" + textureName);
+        if (asset)
         {
-            return temp;
+            return asset;
         }
         Debug.LogError("[" + folder + "/" + textureName + "] Non Exist");
         return null;

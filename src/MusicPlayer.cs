@@ -128,36 +128,36 @@ public class MusicPlayer : MonoBehaviour
         // name used in IPlay.
         string urlHash = Md5Hash.GetMd5Hash(IOHandle.GetFileName(url)) + IOHandle.GetExtension(url);
 
-        WWW www = new WWW(url);
-        while (www != null && !www.isDone)
+        WWW download = new WWW(url);
+        while (download != null && !download.isDone)
         {
-            song.Cache = www.progress;
+            song.Cache = download.progress;
             yield return null;
         }
 
-        if (www == null) yield break;
+        if (download == null) yield break;
 
-        if (!string.IsNullOrEmpty(www.error))
+        if (!string.IsNullOrEmpty(download.error))
         {
-            www.Dispose();
-            www = null;
+            download.Dispose();
+            download = null;
             SDKEvents.ErrorHandle(10000, "连接网络失败，请确保您的设备已连接网络！\nConnect to the network fails, make sure your device is connected to the network!");
             yield break;
         }
 
-        if (string.IsNullOrEmpty(www.error))
+        if (string.IsNullOrEmpty(download.error))
         {
             song.Cache = 1;
-            IOHandle.Save(www.bytes, this.cacheDirectory + urlHash);
+            IOHandle.Save(download.bytes, this.cacheDirectory + urlHash);
         }
 
-        if (string.IsNullOrEmpty(www.error))
+        if (string.IsNullOrEmpty(download.error))
         {
             SongsHelper.UpdateCacheSong(song);
         }
 
-        www.Dispose();
-        www = null;
+        download.Dispose();
+        download = null;
     }
 
     IEnumerator IPlay(Song song)

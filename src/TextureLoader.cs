@@ -26,25 +26,25 @@ public class WebTexture
 public class TextureLoader
 {
 	public event Action<string> OnTextureLoaded;
-	static int loading = 0;
-	public static bool Loading { get { return !(loading == 0); } }
+	static int loadingCount = 0;
+	public static bool Loading { get { return !(loadingCount == 0); } }
 	public Texture2D this[string url, Priority priority = Priority.Normal]
 	{
 		get
 		{
 			GetTexture(url, priority);
-			return myTexture[url].texture;
+			return textures[url].texture;
 		}
 	}
-	public Texture2D this[string url, Action<Texture2D> texture, Priority priority = Priority.Normal]
+	public Texture2D this[string url, Action<Texture2D> onLoaded, Priority priority = Priority.Normal]
 	{
 		get
 		{
-			EvaluateAnimation.StartCoroutine(CheckIsLoaded(url, texture, priority));
-			return myTexture[url].texture;
+			EvaluateAnimation.StartCoroutine(CheckIsLoaded(url, onLoaded, priority));
+			return textures[url].texture;
 		}
 	}
-	Dictionary<string, WebTexture> myTexture = new Dictionary<string, WebTexture>();
+	Dictionary<string, WebTexture> textures = new Dictionary<string, WebTexture>();
 	List<string> loaderQueue = new List<string>();
 	WWW www;
 	string cacheDirectory;
@@ -55,16 +55,16 @@ public class TextureLoader
 
 	public bool IsLoaded(string url)
 	{
-		return myTexture[url].loaded;
+		return textures[url].loaded;
 	}
 
 	public void DestroyTexture(string url)
 	{
-		WebTexture tex = myTexture[url];
+		WebTexture tex = textures[url];
 		if (tex.loaded)
 		{
 			UnityEngine.Object.Destroy(tex.texture);
-			myTexture.Remove(url);
+			textures.Remove(url);
 		}
 	}
 
@@ -75,14 +75,14 @@ public class TextureLoader
 			www.Dispose();
 			www = null;
 		}
-        foreach (var tex in myTexture)
+        foreach (var tex in textures)
         {
 			if (tex.Value.loaded)
 			{
 				UnityEngine.Object.Destroy(tex.Value.texture);
 			}
         }
-		myTexture.Clear();
+		textures.Clear();
 		loaderQueue.Clear();
 	}
 
@@ -128,27 +128,27 @@ public class TextureLoader
 
 	void GetTexture(string url, Priority priority)
 	{
-		if (!myTexture.ContainsKey(url))
+		if (!textures.ContainsKey(url))
 		{
-			myTexture.Add(url, new WebTexture());
+			textures.Add(url, new WebTexture());
 			ArrangeLoaderQueue(url, priority);
 			CheckLoaderQueue();
 		}
 	}
 
-	IEnumerator CheckIsLoaded(string url, Action<Texture2D> texture, Priority priority)
+	IEnumerator CheckIsLoaded(string url, Action<Texture2D> onLoaded, Priority priority)
 	{
 		GetTexture(url, priority);
-		while (!myTexture[url].loaded)
+		while (!textures[url].loaded)
 		{
 			yield return null;
-			if (!myTexture.ContainsKey(url))
+			if (!textures.ContainsKey(url))
 			{
-				texture(null);
+				onLoaded(null);
 				yield break;
 			}
 		}
-		texture(myTexture[url].texture);
+		onLoaded(textures[url].texture);
 	}
 
 	private IEnumerator LoadTexture(string url)
@@ -166,7 +166,7 @@ public class TextureLoader
 			fileExists = IOHandle.Exists(cacheDirectory + name);
 			www = new WWW(fileExists ? "file://" + cacheDirectory + name : url);
 		}
-		++loading;
+		++loadingCount;
 
 		// An abort or DestroyTexture disposes this download and may start another in www.
 		WWW download = www;
@@ -175,7 +175,7 @@ public class TextureLoader
 			yield return null;
 		}
 
-		--loading;
+		--loadingCount;
 		if (www != download)
 		{
 			yield break;
@@ -188,12 +188,12 @@ public class TextureLoader
 			{
 				loaderQueue.RemoveAt(0);
 			}
-			myTexture[url].loaded = true;
+			textures[url].loaded = true;
 			CheckLoaderQueue();
 			yield break;
 		}
-		myTexture[url].texture = www.textureNonReadable;
-        myTexture[url].loaded = true;
+		textures[url].texture = www.textureNonReadable;
+        textures[url].loaded = true;
 
         if (!fileExists)
         {

@@ -19,29 +19,29 @@ public class TextureScale
 	{
 		if (texture.width <= newWidth && texture.height <= newHeight)
 		{
-			Texture2D temp2 = new Texture2D(texture.width, texture.height);
-			temp2.SetPixels32(texture.GetPixels32());
-			return temp2;
+			Texture2D copy = new Texture2D(texture.width, texture.height);
+			copy.SetPixels32(texture.GetPixels32());
+			return copy;
 		}
 
-		float texRatio = (float)newWidth / (float)newHeight;
+		float targetRatio = (float)newWidth / newHeight;
 		float currentRatio = (float)texture.width / texture.height;
 
 		//둘의 비율이 같으면 그대로 크기만 조정
-		if (texRatio == currentRatio)
+		if (targetRatio == currentRatio)
 			return ScaleTextureBilinear(texture, newWidth, newHeight);	
 
-		if (texRatio > currentRatio)
+		if (targetRatio > currentRatio)
 		{
 			Texture2D replace = new Texture2D(newWidth, newHeight); //새로 생성할 텍스처
-			float compareRatio = (float)texture.width / (float)newWidth;		//newWidth 기준으로 texture 의 비율 구함
-			float combineWidth = (texture.height - (float)newHeight * compareRatio) / 2;
+			float compareRatio = (float)texture.width / newWidth;		//newWidth 기준으로 texture 의 비율 구함
+			float offsetY = (texture.height - newHeight * compareRatio) / 2;
 
 			for (int i = 0; i < newHeight; ++i)
 			{
 				for (int j = 0; j < newWidth; ++j)
 				{
-					replace.SetPixel(j, i, texture.GetPixelBilinear((float)j / (float)newWidth, ((float)i * compareRatio + combineWidth)/ (float)texture.height));
+					replace.SetPixel(j, i, texture.GetPixelBilinear((float)j / newWidth, (i * compareRatio + offsetY)/ texture.height));
 				}
 			}
 			return replace;
@@ -49,13 +49,13 @@ public class TextureScale
 		else
 		{
 			Texture2D replace = new Texture2D(newWidth, newHeight);
-			float compareRatio = (float)texture.height / (float)newHeight;
-			float combineHeight = (texture.width - (float)newWidth * compareRatio) / 2;
+			float compareRatio = (float)texture.height / newHeight;
+			float offsetX = (texture.width - newWidth * compareRatio) / 2;
 			for (int i = 0; i < newHeight; ++i)
 			{
 				for (int j = 0; j < newWidth; ++j)
 				{
-					replace.SetPixel(j, i, texture.GetPixelBilinear((float)(j*compareRatio + combineHeight) / (float)texture.width, (float)i / (float)newHeight));
+					replace.SetPixel(j, i, texture.GetPixelBilinear((j*compareRatio + offsetX) / texture.width, (float)i / newHeight));
 				}
 			}
 			return replace;

@@ -12,35 +12,35 @@ public class WebResources : CHResources
 	}
 	public override T[] LoadAll<T>()
 	{
-		Object[] temp = assetBundle.LoadAllAssets(typeof(T));
-		T[] temp2 = new T[temp.Length];
-		temp.CopyTo(temp2, 0);
-		return temp2;
+		Object[] assets = assetBundle.LoadAllAssets(typeof(T));
+		T[] result = new T[assets.Length];
+		assets.CopyTo(result, 0);
+		return result;
 	}
 
 	public override T[] LoadAll<T>(string dirname)
 	{
 		List<string> pathList = FindAllStartWith(pathHolder.pathContent, pathHolder.holderName + "/" + dirname);
-		List<T> temp = new List<T>(pathList.Count);
+		List<T> assets = new List<T>(pathList.Count);
 		for (int i = 0; i < pathList.Count; ++i)
 		{
-			T load = assetBundle.LoadAsset(pathList[i], typeof(T)) as T;
-			if (load)
+			T asset = assetBundle.LoadAsset(pathList[i], typeof(T)) as T;
+			if (asset)
 			{
-				temp.Add(load);
+				assets.Add(asset);
 			}
 		}
-		T[] temp2 = new T[temp.Count];
-		temp.CopyTo(temp2);
-		return temp2;
+		T[] result = new T[assets.Count];
+		assets.CopyTo(result);
+		return result;
 	}
 
 	public override T GetObject<T>(string objectName)
 	{
-		Object temp = assetBundle.LoadAsset(pathHolder.holderName + "/" + objectName, typeof(T));
-		if (temp)
+		Object asset = assetBundle.LoadAsset(pathHolder.holderName + "/" + objectName, typeof(T));
+		if (asset)
 		{
-			return temp as T;
+			return asset as T;
 		}
 		Debug.LogError("[" + pathHolder.holderName + "/" + objectName + "] Non Exist");
 		return new Object() as T;
@@ -48,10 +48,10 @@ public class WebResources : CHResources
 
 	public override T GetObject<T>()
 	{
-		Object temp = assetBundle.LoadAsset(pathHolder.holderName, typeof(T));
-		if (temp)
+		Object asset = assetBundle.LoadAsset(pathHolder.holderName, typeof(T));
+		if (asset)
 		{
-			return temp as T;
+			return asset as T;
 		}
 		Debug.LogError("[" + pathHolder.holderName + "] Non Exist");
 		return new Object() as T;
@@ -72,20 +72,20 @@ public class WebResources : CHResources
 
 	public override Texture GetTexture(string textureName)
 	{
-		Object temp = assetBundle.LoadAsset(pathHolder.holderName + "/" + textureName, typeof(Texture));
-		if (temp)
+		Object asset = assetBundle.LoadAsset(pathHolder.holderName + "/" + textureName, typeof(Texture));
+		if (asset)
 		{
-			return temp as Texture;
+			return asset as Texture;
 		}
 		Debug.LogError("[" + pathHolder.holderName + "/" + textureName + "] Non Exist");
 		return null;
 	}
 	public override Texture2D GetTexture2D(string textureName)
 	{
-		Object temp = assetBundle.LoadAsset(pathHolder.holderName + "/" + textureName, typeof(Texture2D));
-		if (temp)
+		Object asset = assetBundle.LoadAsset(pathHolder.holderName + "/" + textureName, typeof(Texture2D));
+		if (asset)
 		{
-			return temp as Texture2D;
+			return asset as Texture2D;
 		}
 		Debug.LogError("[" + pathHolder.holderName + "/" + textureName + "] Non Exist");
 		return null;
@@ -93,20 +93,20 @@ public class WebResources : CHResources
 	
 	public override GameObject TryGetGameObject(string objectName)
 	{
-		Object temp = assetBundle.LoadAsset(pathHolder.holderName + "/" + objectName, typeof(GameObject));
-		if (temp)
+		Object asset = assetBundle.LoadAsset(pathHolder.holderName + "/" + objectName, typeof(GameObject));
+		if (asset)
 		{
-			return temp as GameObject;
+			return asset as GameObject;
 		}
 		return null;
 	}
 
 	public override GameObject TryGetGameObject()
 	{
-		Object temp = assetBundle.LoadAsset(pathHolder.holderName, typeof(GameObject));
-		if (temp)
+		Object asset = assetBundle.LoadAsset(pathHolder.holderName, typeof(GameObject));
+		if (asset)
 		{
-			return temp as GameObject;
+			return asset as GameObject;
 		}
 		return null;
 	}
