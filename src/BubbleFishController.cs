@@ -45,14 +45,14 @@ public class BubbleFishController : MonoBehaviour {
 		// Three fish start at random x positions. After that, a new fish spawns every 3 or 4
 		// seconds, because int Random.Range excludes the upper bound 5.
 		for (int i = 0; i < 3; i ++) {
-			Fish bubble = gameObject.AddComponent<Fish>();
-			bubble.Init(screen, game);
-			bubble.InitWidth();
+			Fish fish = gameObject.AddComponent<Fish>();
+			fish.Init(screen, game);
+			fish.InitWidth();
 		}
 
 		while (true) {
-			Fish bubble = gameObject.AddComponent<Fish>();
-			bubble.Init(screen, game);
+			Fish fish = gameObject.AddComponent<Fish>();
+			fish.Init(screen, game);
 			yield return new WaitForSeconds(Random.Range(3, 5)); 
 		}
 	}

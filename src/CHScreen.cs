@@ -55,7 +55,7 @@ public class CHScreen
 		get {
 			// Pixel diagonal divided by dpi gives inches, with 96 used when dpi is reported as 0;
 			// e.g. 1920x1080 at 400 dpi is about 2203/400, or 5.5, so it counts as a phone.
-			var physicalSize = Mathf.Sqrt( (float)(Screen.width * Screen.width + Screen.height * Screen.height) ) / (Screen.dpi == 0 ? 96 : Screen.dpi);
+			var physicalSize = Mathf.Sqrt( Screen.width * Screen.width + Screen.height * Screen.height ) / (Screen.dpi == 0 ? 96 : Screen.dpi);
 			return physicalSize <= 6.8f;
 		}
 	}  

@@ -35,7 +35,7 @@ public class Fish : MonoBehaviour {
 	}
 
 	public void InitWidth() {
-		this.initWidth = Random.Range(0, screen.Width);;
+		this.initWidth = Random.Range(0, screen.Width);
 	}
 	
 	private void Start() {
