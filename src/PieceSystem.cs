@@ -33,10 +33,10 @@ public class PieceSystem : MonoBehaviour
     /// </summary>
     private int currKillScore = 30;
     private bool bombHit;
-    private Hashtable piecePanelCHT = new Hashtable();
-    private Hashtable piecePanel = new Hashtable();
-    private int tempBegin;
-    private int tempEnd;
+    private Hashtable matchGroup = new Hashtable();
+    private Hashtable sameMarkPieces = new Hashtable();
+    private int checkDisEntered;
+    private int checkDisExited;
     private bool existed;
     /// <summary>
     /// Combo counter. It rises by one per consecutive clearing shot and drops back to 1 on a shot
@@ -348,10 +348,10 @@ public class PieceSystem : MonoBehaviour
 
     private void CheckMark(PieceAtt c_pieceAtt)
     {
-        piecePanel.Clear();
-        piecePanelCHT.Clear();
+        sameMarkPieces.Clear();
+        matchGroup.Clear();
         // The fired block is always the first member of the group, so the count includes it.
-        piecePanelCHT.Add(c_pieceAtt.ID[0] + "-" + c_pieceAtt.ID[1], c_pieceAtt);
+        matchGroup.Add(c_pieceAtt.ID[0] + "-" + c_pieceAtt.ID[1], c_pieceAtt);
         foreach (DictionaryEntry myDictionaryEntry in PieceTable)
         {
             PieceAtt _pieceAtt = (PieceAtt)myDictionaryEntry.Value;
@@ -359,35 +359,35 @@ public class PieceSystem : MonoBehaviour
             // itself.
             if (_pieceAtt.Mark == c_pieceAtt.Mark && _pieceAtt.ID != c_pieceAtt.ID)
             {
-                piecePanel.Add(_pieceAtt.ID[0] + "-" + _pieceAtt.ID[1], _pieceAtt);
+                sameMarkPieces.Add(_pieceAtt.ID[0] + "-" + _pieceAtt.ID[1], _pieceAtt);
             }
         }
-        CheckDis(c_pieceAtt, piecePanel);
+        CheckDis(c_pieceAtt, sameMarkPieces);
     }
 
     /// <summary>
-    /// Flood fill over same-mark blocks. The tempBegin and tempEnd counters are equal only when the
-    /// outermost call returns, so the clear starts once the whole group is collected.
+    /// Flood fill over same-mark blocks. The checkDisEntered and checkDisExited counters are equal
+    /// only when the outermost call returns, so the clear starts once the whole group is collected.
     /// </summary>
-    private void CheckDis(PieceAtt c_pieceAtt, Hashtable c_piecePanel)
+    private void CheckDis(PieceAtt c_pieceAtt, Hashtable c_sameMarkPieces)
     {
-        tempBegin++;
-        foreach (DictionaryEntry myDictionaryEntry in c_piecePanel)
+        checkDisEntered++;
+        foreach (DictionaryEntry myDictionaryEntry in c_sameMarkPieces)
         {
             PieceAtt _pieceAtt = (PieceAtt)myDictionaryEntry.Value;
             if (c_pieceAtt.ID[1] == _pieceAtt.ID[1] && Mathf.Abs(c_pieceAtt.ID[0] - _pieceAtt.ID[0]) == 1 && !JudgeExist(_pieceAtt))
             {
-                piecePanelCHT.Add(_pieceAtt.ID[0] + "-" + _pieceAtt.ID[1], _pieceAtt);
-                CheckDis(_pieceAtt, c_piecePanel);
+                matchGroup.Add(_pieceAtt.ID[0] + "-" + _pieceAtt.ID[1], _pieceAtt);
+                CheckDis(_pieceAtt, c_sameMarkPieces);
             }
             if (c_pieceAtt.ID[0] == _pieceAtt.ID[0] && Mathf.Abs(c_pieceAtt.ID[1] - _pieceAtt.ID[1]) == 1 && !JudgeExist(_pieceAtt))
             {
-                piecePanelCHT.Add(_pieceAtt.ID[0] + "-" + _pieceAtt.ID[1], _pieceAtt);
-                CheckDis(_pieceAtt, c_piecePanel);
+                matchGroup.Add(_pieceAtt.ID[0] + "-" + _pieceAtt.ID[1], _pieceAtt);
+                CheckDis(_pieceAtt, c_sameMarkPieces);
             }
         }
-        tempEnd++;
-        if (tempBegin == tempEnd)
+        checkDisExited++;
+        if (checkDisEntered == checkDisExited)
         {
             // Started by name so a clear still running is stopped before a new one begins.
             StopCoroutine("DestroyPiece");
@@ -399,7 +399,7 @@ public class PieceSystem : MonoBehaviour
     {
         existed = false;
 
-        foreach (DictionaryEntry myDictionaryEntry in piecePanelCHT)
+        foreach (DictionaryEntry myDictionaryEntry in matchGroup)
         {
             PieceAtt _pieceAtt = (PieceAtt)myDictionaryEntry.Value;
             // Reference equality on the ID arrays: this checks whether the same block is already
@@ -416,12 +416,12 @@ public class PieceSystem : MonoBehaviour
     {
         // A group of fewer than 3, which includes the fired block on its own, clears nothing and
         // breaks the combo.
-        if (piecePanelCHT.Count >= 3)
+        if (matchGroup.Count >= 3)
         {
             /******BONUS!******/
             combo++;
             int clearedCount = 0;
-            foreach (DictionaryEntry eachValue in piecePanelCHT)
+            foreach (DictionaryEntry eachValue in matchGroup)
             {
                 PieceAtt _Att = (PieceAtt)eachValue.Value;
                 // Removed from PieceTable before the delay, so other logic stops seeing the block

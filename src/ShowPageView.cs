@@ -698,7 +698,7 @@ public class ShowPageView : MonoBehaviour
         if (chapterType == ChapterType.WordCard && showTips)
         {
             // Tip sizes are scaled by the ratio of the tablet design height to the current one.
-            float scaleRate = 1536 / screen.Height;
+            float scaleRate = screen.CanvasNormalHeight / screen.Height;
 
             GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), grayTex);
             GUI.DrawTexture(screen.CanvasRect(screen.Width - 515, 214, 400, 150), writeTips);
